@@ -1,0 +1,42 @@
+namespace RenvaLix.Forms {
+	[Xamarin.Forms.Xaml.XamlCompilation(Xamarin.Forms.Xaml.XamlCompilationOptions.Compile)]
+	public partial class FormMedical : RenvaLix.CustomControls.CustomContentPage {
+		public FormMedical() {
+			InitializeComponent();
+			if (EnableBackButtonOverride) {
+				CustomBackButtonAction = async () => {
+					// Reads how many entries the portal form's breadcrumb trail holds, as text; an
+					// empty result or one that will not parse counts as no trail.
+					string length = await WebviewMedical.EvaluateJavascript("javascript: function getLength(){return document.getElementsByClassName('breadcrumbs')[0].children[0].children.length;} getLength();");
+					int count = 0;
+					// More than two breadcrumb entries means the form is past its first step, so
+					// back goes one step inside the form; otherwise the page itself is popped.
+					if (!string.IsNullOrEmpty(length) && int.TryParse(length, out count) && count > 2) {
+						await WebviewMedical.EvaluateJavascript("javascript: _fwm_formBack();");
+					} else {
+						await Navigation.PopAsync(true);
+					}
+				};
+			}
+			LoadMedical();
+		}
+
+		public void LoadMedical() {
+			try {
+				// When offline, nothing is logged and no source is set, so the web view stays
+				// blank apart from the toast.
+				if (Plugin.Connectivity.CrossConnectivity.Current.IsConnected) {
+					RenvaLix.Bussines.LogHelper.AddLogActivities("Lihat", null, "Pengobatan");
+					RenvaLix.Entities.GlobalVariable.TAG_FROM_PAGE = "Medical";
+					WebviewMedical.Source = RenvaLix.Constants.WebServiceUrls.PortalUrl + "DefaultMobile.aspx?token=" + RenvaLix.Helpers.Settings.AccessTokenUser + "&loadforms=1&appheader=0&#AHMHRESS006:1,";
+				} else {
+					Xamarin.Forms.DependencyService.Get<RenvaLix.Interfaces.IToastHelper>().Show("Anda tidak terhubung dengan internet");
+				}
+			} catch (System.Exception ex) {
+				// Any failure, including a missing toast service, is shown as its message instead
+				// of escaping the constructor.
+				Xamarin.Forms.DependencyService.Get<RenvaLix.Interfaces.IToastHelper>().Show(ex.Message);
+			}
+		}
+	}
+}
