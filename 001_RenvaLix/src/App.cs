@@ -21,7 +21,7 @@ namespace RenvaLix
         /// </summary>
         public static bool IsAppInForeground { get; set; } = false;
 
-        public static CookieContainer GlobalCookieContainer { get; set; }
+        public static CookieContainer GlobalCookieContainer { get; set; } = UserCookies.CookieContainer;
 
         public static NavigationPage CurrentNavigationPage { get; set; }
         FormLogin formLogin;

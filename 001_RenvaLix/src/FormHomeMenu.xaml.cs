@@ -148,10 +148,10 @@ namespace RenvaLix
 								{
 									try
 									{
-										// If the JSON lacks informasiUmum.data.vnama, the binder
+										// If the JSON lacks data.informasiUmum.vnama, the binder
 										// exception is caught and the earlier label text stays.
 										dynamic dynObj = JsonConvert.DeserializeObject(result);
-										LabelUsername.Text = dynObj.informasiUmum.data.vnama;
+										LabelUsername.Text = dynObj.data.informasiUmum.vnama;
 
 									}
 									catch (Microsoft.CSharp.RuntimeBinder.RuntimeBinderException)

@@ -16,14 +16,18 @@ namespace RenvaLix.Constants
             get { return "http://auth-ext.korvex.example/adfs/services/trust"; }
         }
 
+        /// <summary>
+        /// Both addresses move to the server named by the environment variable KORVEX_SERVER when
+        /// it is set.
+        /// </summary>
         public static string PortalUrl
         {
-            get { return "https://portal.korvex.example/b2eqa/"; }
+            get { return System.Environment.GetEnvironmentVariable("KORVEX_SERVER") is string server ? server + "b2eqa/" : "https://portal.korvex.example/b2eqa/"; }
         }
 
         public static string WebServiceBaseUrl
         {
-            get { return "https://mobile.korvex.example/"; }
+            get { return System.Environment.GetEnvironmentVariable("KORVEX_SERVER") ?? "https://mobile.korvex.example/"; }
         }
 
         /// <summary>

@@ -4,7 +4,6 @@ using RenvaLix.CustomControls;
 using RenvaLix.Entities;
 using RenvaLix.Helpers;
 using RenvaLix.Interfaces;
-using RenvaLix.Services;
 using Plugin.Connectivity;
 using System;
 using Xamarin.Forms;
