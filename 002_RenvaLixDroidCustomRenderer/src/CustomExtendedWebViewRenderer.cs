@@ -18,6 +18,8 @@ using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using WebView = Android.Webkit.WebView;
 
+[assembly: ExportRenderer(typeof(ExtendedWebView), typeof(RenvaLix.Droid.CustomRenderer.CustomExtendedWebViewRenderer))]
+
 namespace RenvaLix.Droid.CustomRenderer
 {
     public class CustomExtendedWebViewRenderer : WebViewRenderer
