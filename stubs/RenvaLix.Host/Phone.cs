@@ -20,7 +20,7 @@ using Xamarin.Forms.Platform.Android;
 
 namespace RenvaLix.Host
 {
-    public sealed class Phone
+    public sealed class Phone : IDisposable
     {
         public const string Help =
             "Commands: type NAME TEXT | tap NAME (a view, button or toolbar item, by name or text) | pick [NAME] INDEX (a list row or picker item) | " +
@@ -42,12 +42,17 @@ namespace RenvaLix.Host
 
         public App App { get; private set; }
 
+        public void Dispose()
+        {
+            MessagingCenter.Unsubscribe<Page, AlertArguments>(this, Page.AlertSignalName);
+            MessagingCenter.Unsubscribe<Page, ActionSheetArguments>(this, Page.ActionSheetSignalName);
+        }
+
         /// <summary>Sets the platform up, creates App and starts it, as the Android head does.</summary>
         public static Phone Start(string runtimePlatform = "Android")
         {
             var phone = new Phone(PhoneSetup.Setup(runtimePlatform));
             phone.App = new App();
-            phone.Sync();
             phone.App.SendStart();
             phone.RunUntilIdle();
             return phone;
@@ -68,7 +73,11 @@ namespace RenvaLix.Host
             }
         }
 
-        public void RunUntilIdle() => loop.RunUntilIdle(Sync);
+        public void RunUntilIdle()
+        {
+            Sync();
+            loop.RunUntilIdle(Sync);
+        }
 
         /// <summary>The page the user sees: the top of the navigation stack, or a tabbed page's current tab.</summary>
         public Page CurrentPage => shownPages.LastOrDefault();

@@ -1,0 +1,89 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using KorvexServer;
+using RenvaLix.Entities;
+using RenvaLix.Host;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace RenvaLix.Tests
+{
+    /// <summary>
+    /// The company's servers stand-in, started once on a free loopback port before anything reads WebServiceUrls,
+    /// and a fresh phone for each test (its own data folder), driven with the phone stand-in's own commands.
+    /// </summary>
+    public abstract class PhoneTest : IDisposable
+    {
+        public static readonly KorvexState Server;
+        static readonly StringWriter Output = new StringWriter();
+        static readonly string ServerData = Path.Combine(Path.GetTempPath(), "korvex-tests-" + Guid.NewGuid());
+
+        static PhoneTest()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var url = "http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port + "/";
+            listener.Stop();
+            Environment.SetEnvironmentVariable("KORVEX_SERVER", url);
+            KorvexServerApp.Build(new[] { "--urls", url, "--data", ServerData }, out Server).StartAsync().Wait();
+            Console.SetOut(TextWriter.Synchronized(Output));
+        }
+
+        protected Phone phone;
+        int outputStart;
+
+        protected PhoneTest()
+        {
+            Environment.SetEnvironmentVariable("RENVALIX_DATA", Path.Combine(Path.GetTempPath(), "renvalix-tests-" + Guid.NewGuid()));
+            // A new phone starts a new process: no cookies from an earlier session.
+            UserCookies.CookieContainer = new CookieContainer();
+            App.GlobalCookieContainer = UserCookies.CookieContainer;
+        }
+
+        protected static string DataFolder => PhoneSetup.DataFolder;
+
+        protected void Start(string runtimePlatform = "Android")
+        {
+            outputStart = Output.GetStringBuilder().Length;
+            phone = Phone.Start(runtimePlatform);
+        }
+
+        /// <summary>Runs the commands as the user types them; the printed lines since then, and the screen.</summary>
+        protected string Do(params string[] commands)
+        {
+            foreach (var command in commands)
+                phone.Execute(command);
+            return Printed() + phone.Screen();
+        }
+
+        /// <summary>What was printed (toasts, intents, outbox, activities) since the last call.</summary>
+        protected string Printed()
+        {
+            var all = Output.ToString();
+            var printed = all.Substring(outputStart);
+            outputStart = all.Length;
+            return printed;
+        }
+
+        protected string Screen => phone.Screen();
+
+        /// <summary>The last code the outbox holds for the user, read as the user reads the message.</summary>
+        protected static string LastCode(string username) =>
+            File.ReadLines(Path.Combine(ServerData, "outbox.txt")).Last(l => l.Contains("\\" + username + "\t")).Split(' ').Last();
+
+        /// <summary>Signs budi in and activates by e-mail: the home menu is shown.</summary>
+        protected void SignInAndActivate(string username = "budi", string password = "Rahasia123")
+        {
+            Start();
+            Do("type EntryUsername " + username, "type EntryPassword " + password, "tap ButtonLogin", "E-mail");
+            Do("type EntryActivationCode " + LastCode(username), "tap ButtonActivate");
+            Assert.Contains("== FormHomeMenu", Screen);
+        }
+
+        public void Dispose() => phone?.Dispose();
+    }
+}
