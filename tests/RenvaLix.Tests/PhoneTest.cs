@@ -75,11 +75,11 @@ namespace RenvaLix.Tests
         protected static string LastCode(string username) =>
             File.ReadLines(Path.Combine(ServerData, "outbox.txt")).Last(l => l.Contains("\\" + username + "\t")).Split(' ').Last();
 
-        /// <summary>Signs budi in and activates by e-mail: the home menu is shown.</summary>
-        protected void SignInAndActivate(string username = "budi", string password = "Rahasia123")
+        /// <summary>Signs a user in and activates by e-mail: the home menu is shown.</summary>
+        protected void SignInAndActivate(string username = "budi", string password = "Rahasia123", int domain = 0)
         {
             Start();
-            Do("type EntryUsername " + username, "type EntryPassword " + password, "tap ButtonLogin", "E-mail");
+            Do("type EntryUsername " + username, "type EntryPassword " + password, "pick PickerDomain " + domain, "tap ButtonLogin", "E-mail");
             Do("type EntryActivationCode " + LastCode(username), "tap ButtonActivate");
             Assert.Contains("== FormHomeMenu", Screen);
         }
