@@ -23,7 +23,8 @@ namespace RenvaLix.Host
 {
     /// <summary>
     /// The main thread's message loop: async continuations, BeginInvokeOnMainThread and timers all run here, one
-    /// at a time. RunUntilIdle runs it until nothing has happened for a while and no HTTP request is under way.
+    /// at a time. RunUntilIdle runs it until nothing has happened for a while, no HTTP request is under way and no
+    /// background work waits.
     /// </summary>
     public sealed class MainLoop : SynchronizationContext, IObserver<DiagnosticListener>, IObserver<KeyValuePair<string, object>>
     {
@@ -64,7 +65,7 @@ namespace RenvaLix.Host
                     afterEach();
                     quiet.Restart();
                 }
-                else if (Volatile.Read(ref requestsUnderWay) > 0)
+                else if (Volatile.Read(ref requestsUnderWay) > 0 || ThreadPool.PendingWorkItemCount > 0)
                     quiet.Restart();
                 else if (quiet.Elapsed >= Quiet)
                     return;

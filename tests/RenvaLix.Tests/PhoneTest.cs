@@ -57,6 +57,8 @@ namespace RenvaLix.Tests
         {
             foreach (var command in commands)
                 phone.Execute(command);
+            if (commands.Length == 0)
+                phone.RunUntilIdle();
             return Printed() + phone.Screen();
         }
 
