@@ -72,12 +72,13 @@ namespace RenvaLix.Forms
 
                         var formLogin = new FormLogin(true);
 
+                        await Navigation.PushAsync(formLogin);
+
                         foreach (var page in Navigation.NavigationStack.ToList())
                         {
-                            Navigation.RemovePage(page);
+                            if (page != formLogin)
+                                Navigation.RemovePage(page);
                         }
-
-                        await Navigation.PushAsync(formLogin);
                     }
                 }
                 else if (selectedActivationMethod == ActivationMethod.SMS)
@@ -104,12 +105,13 @@ namespace RenvaLix.Forms
 
                         var formLogin = new FormLogin(true);
 
+                        await Navigation.PushAsync(formLogin);
+
                         foreach (var page in Navigation.NavigationStack.ToList())
                         {
-                            Navigation.RemovePage(page);
+                            if (page != formLogin)
+                                Navigation.RemovePage(page);
                         }
-
-                        await Navigation.PushAsync(formLogin);
                     }
                 }
                 else if (selectedActivationMethod == ActivationMethod.CustomEmail)
@@ -136,12 +138,13 @@ namespace RenvaLix.Forms
 
                         var formLogin = new FormLogin(true);
 
+                        await Navigation.PushAsync(formLogin);
+
                         foreach (var page in Navigation.NavigationStack.ToList())
                         {
-                            Navigation.RemovePage(page);
+                            if (page != formLogin)
+                                Navigation.RemovePage(page);
                         }
-
-                        await Navigation.PushAsync(formLogin);
                     }
                 }
             }
@@ -209,12 +212,13 @@ namespace RenvaLix.Forms
 
                             var formLogin = new FormLogin(true);
 
+                            await Navigation.PushAsync(formLogin);
+
                             foreach (var page in Navigation.NavigationStack.ToList())
                             {
-                                Navigation.RemovePage(page);
+                                if (page != formLogin)
+                                    Navigation.RemovePage(page);
                             }
-
-                            await Navigation.PushAsync(formLogin);
                         }
                     }
                     catch (Exception exception)
