@@ -399,7 +399,8 @@ namespace RenvaLix.Host
                         {
                             var document = new HtmlDocument();
                             document.LoadHtml(control.PageText);
-                            text.AppendLine("  | " + Regex.Replace(HtmlEntity.DeEntitize(document.DocumentNode.InnerText), @"\s+", " ").Trim());
+                            var words = document.DocumentNode.Descendants().Where(n => n.NodeType == HtmlNodeType.Text).Select(n => HtmlEntity.DeEntitize(n.InnerText).Trim());
+                            text.AppendLine("  | " + Regex.Replace(string.Join(" ", words.Where(w => w.Length > 0)), @"\s+", " "));
                         }
                         break;
                 }
