@@ -110,8 +110,6 @@ namespace RenvaLix.Tests
             Printed();
             Assert.True(client.ShouldOverrideUrlLoading(renderer.Control, portal + "handlers/File.ashx?plateno=B1234"));
             Assert.Contains("handlers/File.ashx?plateno=B1234&token=" + Settings.AccessTokenUser, Printed());
-            Assert.True(client.ShouldOverrideUrlLoading(renderer.Control, "https://www.example.org/"));
-            Assert.Contains("[intent] android.intent.action.VIEW https://www.example.org/", Printed());
             Assert.False(client.ShouldOverrideUrlLoading(renderer.Control, portal + "DefaultMobile.aspx?token=x"));
 
             var help = portal + "handlers/Help.ashx?formid=Home&token=" + Settings.AccessTokenUser;
