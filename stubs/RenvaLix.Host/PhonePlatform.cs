@@ -103,10 +103,22 @@ namespace RenvaLix.Host
 
         public void BeginInvokeOnMainThread(Action action) => loop.Post(_ => action(), null);
 
+        /// <summary>The running timers, kept here so that they are not collected.</summary>
+        readonly HashSet<Timer> timers = new();
+
         public void StartTimer(TimeSpan interval, Func<bool> callback)
         {
             Timer timer = null;
-            timer = new Timer(_ => loop.Post(__ => { if (!callback()) timer.Dispose(); }, null), null, interval, interval);
+            timer = new Timer(_ => loop.Post(__ =>
+            {
+                if (callback())
+                    return;
+                timer.Dispose();
+                lock (timers)
+                    timers.Remove(timer);
+            }, null), null, interval, interval);
+            lock (timers)
+                timers.Add(timer);
         }
 
         public void OpenUriAction(Uri uri) => Console.WriteLine("[browser] " + uri);
