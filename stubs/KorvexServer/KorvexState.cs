@@ -36,6 +36,7 @@ namespace KorvexServer
     public class KorvexState
     {
         readonly string outboxPath;
+        readonly object outboxLock = new();
 
         public KorvexState(KorvexData data, string dataFolder)
         {
@@ -68,7 +69,7 @@ namespace KorvexServer
         {
             var line = $"{DateTime.Now:yyyy-MM-dd HH:mm:ss}\t{username}\t{channel}\t{address}\t{text}";
             Console.WriteLine("[outbox] " + line);
-            lock (outboxPath)
+            lock (outboxLock)
                 File.AppendAllText(outboxPath, line + Environment.NewLine);
         }
 

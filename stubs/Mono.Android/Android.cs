@@ -52,11 +52,7 @@ namespace Android.Graphics
 {
     public struct Color
     {
-        public Color(int argb) { ToArgb = argb; }
-
-        public int ToArgb { get; }
-
-        public static Color Transparent => new Color(0);
+        public static Color Transparent => new Color();
     }
 
     public class Bitmap : Java.Lang.Object { }
@@ -97,11 +93,10 @@ namespace Android.Content
         public string Action { get; }
         public Android.Net.Uri Data { get; private set; }
         public string Type { get; private set; }
-        public ActivityFlags Flags { get; private set; }
 
         public Intent SetDataAndType(Android.Net.Uri data, string type) { Data = data; Type = type; return this; }
 
-        public Intent SetFlags(ActivityFlags flags) { Flags = flags; return this; }
+        public Intent SetFlags(ActivityFlags flags) => this;
     }
 
     public class Context : Java.Lang.Object

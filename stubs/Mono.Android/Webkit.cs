@@ -43,7 +43,6 @@ namespace Android.Webkit
         public WebSettings Settings { get; } = new WebSettings();
         public ViewStates Visibility { get; set; }
         public int ContentHeight { get; private set; }
-        public Color BackgroundColor { get; private set; }
         public WebViewClient Client { get; private set; } = new WebViewClient();
         /// <summary>The address of the page shown, and its text.</summary>
         public string Url { get; private set; }
@@ -51,7 +50,7 @@ namespace Android.Webkit
 
         public void SetWebViewClient(WebViewClient client) { Client = client; }
 
-        public void SetBackgroundColor(Color color) { BackgroundColor = color; }
+        public void SetBackgroundColor(Color color) { }
 
         public void EvaluateJavascript(string script, IValueCallback resultCallback) => resultCallback?.OnReceiveValue("null");
 

@@ -18,7 +18,7 @@ namespace Plugin.Media
     {
         static readonly string[] PictureExtensions = { ".jpg", ".jpeg", ".png", ".gif", ".bmp" };
 
-        public static string GalleryPath => Path.Combine(Environment.GetEnvironmentVariable("RENVALIX_DATA") ?? Path.Combine(Directory.GetCurrentDirectory(), "RenvaLixData"), "Gallery");
+        static string GalleryPath => Path.Combine(Environment.GetEnvironmentVariable("RENVALIX_DATA") ?? Path.Combine(Directory.GetCurrentDirectory(), "RenvaLixData"), "Gallery");
 
         public bool IsPickPhotoSupported => true;
 
