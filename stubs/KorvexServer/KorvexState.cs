@@ -1,5 +1,6 @@
-// Stand-in for the company's servers: the users and news of data.json, and the state kept in memory
-// (sessions, activation codes, user tokens, profile pictures, custom e-mails, devices, logged activities).
+// Stand-in for the company's servers: the users and news of data.json, and its state (sessions, unused activation
+// codes, user tokens, profile pictures, custom e-mails, devices) kept in state.json in its data folder, written when a
+// request changes it and read at start; the logged activities are kept in memory only.
 using System.Collections.Concurrent;
 using System.Security.Cryptography;
 using Newtonsoft.Json;
@@ -36,6 +37,7 @@ namespace KorvexServer
     public class KorvexState
     {
         readonly string outboxPath;
+        readonly string statePath;
         readonly object outboxLock = new();
 
         public KorvexState(KorvexData data, string dataFolder)
@@ -43,6 +45,16 @@ namespace KorvexServer
             Data = data;
             Directory.CreateDirectory(dataFolder);
             outboxPath = Path.Combine(dataFolder, "outbox.txt");
+            statePath = Path.Combine(dataFolder, "state.json");
+            if (File.Exists(statePath))
+                JsonConvert.PopulateObject(File.ReadAllText(statePath), this);
+        }
+
+        /// <summary>Writes the state that lasts beyond one start to state.json.</summary>
+        public void Save()
+        {
+            lock (Devices)
+                File.WriteAllText(statePath, JsonConvert.SerializeObject(new { Sessions, ActivationCodes, UserTokens, ProfilePictures, CustomEmails, Devices }));
         }
 
         public KorvexData Data { get; }
@@ -74,12 +86,21 @@ namespace KorvexServer
         }
 
         /// <summary>A new five-digit code for the user, which validates once.</summary>
-        public string NewActivationCode(string username) =>
-            ActivationCodes[username] = RandomNumberGenerator.GetInt32(10000, 100000).ToString();
+        public string NewActivationCode(string username)
+        {
+            var code = ActivationCodes[username] = RandomNumberGenerator.GetInt32(10000, 100000).ToString();
+            Save();
+            return code;
+        }
 
-        public bool ValidateActivationCode(string username, string code) =>
-            !string.IsNullOrEmpty(code) && ActivationCodes.TryGetValue(username, out var expected) && expected == code
-            && ActivationCodes.TryRemove(new KeyValuePair<string, string>(username, expected));
+        public bool ValidateActivationCode(string username, string code)
+        {
+            if (string.IsNullOrEmpty(code) || !ActivationCodes.TryGetValue(username, out var expected) || expected != code
+                || !ActivationCodes.TryRemove(new KeyValuePair<string, string>(username, expected)))
+                return false;
+            Save();
+            return true;
+        }
 
         public string TokenUser(string token) =>
             token == null ? null : UserTokens.FirstOrDefault(t => t.Value == token).Key;

@@ -3,7 +3,9 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Threading.Tasks;
 using KorvexServer;
+using Microsoft.AspNetCore.Builder;
 using RenvaLix.Entities;
 using RenvaLix.Host;
 using Xunit;
@@ -18,7 +20,9 @@ namespace RenvaLix.Tests
     /// </summary>
     public abstract class PhoneTest : IDisposable
     {
-        public static readonly KorvexState Server;
+        public static KorvexState Server;
+        static WebApplication serverApp;
+        static readonly string ServerUrl;
         static readonly StringWriter Output = new StringWriter();
         static readonly string ServerData = Path.Combine(Path.GetTempPath(), "korvex-tests-" + Guid.NewGuid());
 
@@ -26,11 +30,26 @@ namespace RenvaLix.Tests
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
-            var url = "http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port + "/";
+            ServerUrl = "http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port + "/";
             listener.Stop();
-            Environment.SetEnvironmentVariable("KORVEX_SERVER", url);
-            KorvexServerApp.Build(new[] { "--urls", url, "--data", ServerData }, out Server).StartAsync().Wait();
+            Environment.SetEnvironmentVariable("KORVEX_SERVER", ServerUrl);
+            StartServer();
             Console.SetOut(TextWriter.Synchronized(Output));
+        }
+
+        /// <summary>A new server on the same address and data folder, as a new run of stubs/start.</summary>
+        protected static void StartServer()
+        {
+            // Off the phone's main loop, which is this thread's synchronization context.
+            var (oldApp, url, data) = (serverApp, ServerUrl, ServerData);
+            (serverApp, Server) = Task.Run(async () =>
+            {
+                if (oldApp != null)
+                    await oldApp.StopAsync();
+                var app = KorvexServerApp.Build(new[] { "--urls", url, "--data", data }, out var state);
+                await app.StartAsync();
+                return (app, state);
+            }).Result;
         }
 
         protected Phone phone;
@@ -39,7 +58,12 @@ namespace RenvaLix.Tests
         protected PhoneTest()
         {
             Environment.SetEnvironmentVariable("RENVALIX_DATA", Path.Combine(Path.GetTempPath(), "renvalix-tests-" + Guid.NewGuid()));
-            // A new phone starts a new process: no cookies from an earlier session.
+            NewProcess();
+        }
+
+        /// <summary>A new phone starts a new process: no cookies from an earlier session.</summary>
+        protected static void NewProcess()
+        {
             UserCookies.CookieContainer = new CookieContainer();
             App.GlobalCookieContainer = UserCookies.CookieContainer;
         }
