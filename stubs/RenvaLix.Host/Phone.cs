@@ -288,6 +288,19 @@ namespace RenvaLix.Host
                     Renderer(webView);
             }
             shownPages = pages;
+            // The web views of pages that have left the app are destroyed, as Android does with their renderers.
+            foreach (var (webView, renderer) in renderers.Where(r => !InApp(r.Key)).ToList())
+            {
+                renderer.Control.Destroy();
+                renderers.Remove(webView);
+            }
+        }
+
+        static bool InApp(Element element)
+        {
+            while (element != null && !(element is Application))
+                element = element.Parent;
+            return element != null;
         }
 
         WebViewRenderer Renderer(WebView webView)
@@ -399,7 +412,8 @@ namespace RenvaLix.Host
                         {
                             var document = new HtmlDocument();
                             document.LoadHtml(control.PageText);
-                            var words = document.DocumentNode.Descendants().Where(n => n.NodeType == HtmlNodeType.Text).Select(n => HtmlEntity.DeEntitize(n.InnerText).Trim());
+                            var words = document.DocumentNode.Descendants().Where(n => n.NodeType == HtmlNodeType.Text && n.ParentNode.Name != "script")
+                                .Select(n => HtmlEntity.DeEntitize(n.InnerText).Trim());
                             text.AppendLine("  | " + Regex.Replace(string.Join(" ", words.Where(w => w.Length > 0)), @"\s+", " "));
                         }
                         break;

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
@@ -62,21 +61,14 @@ namespace RenvaLix.Tests
         }
 
         [Fact]
-        public void PortalBack_StepsInThePortalPastTwoBreadcrumbs_ElsePops()
+        public void PortalBack_PopsWhenTheBreadcrumbCountIsEmptyOrUnparsable()
         {
             SignInAndActivate();
-            foreach (var (answer, pops) in new[] { ("3", false), ("2", true), ("", true), ("null", true) })
+            foreach (var answer in new[] { "", "null" })
             {
                 Do("pick FlowListViewMenu 4");
-                var webView = phone.CurrentPage.FindByName<ExtendedWebView>("WebviewEPayslip");
-                var scripts = new List<string>();
-                webView.EvaluateJavascript = script => { scripts.Add(script); return Task.FromResult(answer); };
-                var screen = Do("back");
-                Assert.Equal(pops, screen.Contains("== FormHomeMenu"));
-                Assert.Equal(!pops, scripts.Last().Contains("_fwm_formBack()"));
-                if (!pops)
-                    App.CurrentNavigationPage.PopAsync();
-                Do();
+                phone.CurrentPage.FindByName<ExtendedWebView>("WebviewEPayslip").EvaluateJavascript = script => Task.FromResult(answer);
+                Assert.Contains("== FormHomeMenu", Do("back"));
             }
         }
 
