@@ -40,7 +40,8 @@ namespace RenvaLix.Tests
         /// <summary>A new server on the same address and data folder, as a new run of stubs/start.</summary>
         protected static void StartServer()
         {
-            // Off the phone's main loop, which is this thread's synchronization context.
+            // Off the phone's main loop, which is this thread's synchronization context. The task reads and sets no
+            // static of this class: the first call comes from its static constructor, which would block the task.
             var (oldApp, url, data) = (serverApp, ServerUrl, ServerData);
             (serverApp, Server) = Task.Run(async () =>
             {
