@@ -64,9 +64,9 @@ namespace RenvaLix
                         {
                             if (joObject is JObject)
                             {
-                                string message = ((JObject)joObject)["message"].ToString() != null ? ((JObject)joObject)["message"].ToString() : "";
-                                string title = ((JObject)joObject)["title"].ToString() != null ? ((JObject)joObject)["title"].ToString() : "";
-                                string notifType = ((JObject)joObject)["notificationTypeID"].ToString() != null ? ((JObject)joObject)["notificationTypeID"].ToString() : "";
+                                string message = ((JObject)joObject)["message"]?.ToString() != null ? ((JObject)joObject)["message"].ToString() : "";
+                                string title = ((JObject)joObject)["title"]?.ToString() != null ? ((JObject)joObject)["title"].ToString() : "";
+                                string notifType = ((JObject)joObject)["notificationTypeID"]?.ToString() != null ? ((JObject)joObject)["notificationTypeID"].ToString() : "";
 
                                 // The timestamp is the time of import at launch, not the time the
                                 // notification arrived.
@@ -115,13 +115,14 @@ namespace RenvaLix
                         {
                             if (joObject is JObject)
                             {
-                                // get alert
-                                JObject alert = (JObject)((JObject)((JObject)joObject).GetValue("aps")).GetValue("alert");
-                                JObject attachment = (JObject)alert.GetValue("attachment");
+                                // get alert; a plain string alert is its body
+                                JToken alertToken = ((JObject)((JObject)joObject).GetValue("aps")).GetValue("alert");
+                                JObject alert = alertToken as JObject ?? new JObject { ["body"] = alertToken };
+                                JObject attachment = alert.GetValue("attachment") as JObject;
 
-                                string message = ((JObject)alert)["body"].ToString() != null ? ((JObject)alert)["body"].ToString() : "";
-                                string title = ((JObject)alert)["title"].ToString() != null ? ((JObject)alert)["title"].ToString() : "";
-                                string notifType = ((JObject)attachment)["notificationTypeID"].ToString() != null ? ((JObject)attachment)["notificationTypeID"].ToString() : "";
+                                string message = ((JObject)alert)["body"]?.ToString() != null ? ((JObject)alert)["body"].ToString() : "";
+                                string title = ((JObject)alert)["title"]?.ToString() != null ? ((JObject)alert)["title"].ToString() : "";
+                                string notifType = ((JObject)attachment)?["notificationTypeID"]?.ToString() != null ? ((JObject)attachment)["notificationTypeID"].ToString() : "";
 
                                 DateTime now = DateTime.Now;
 

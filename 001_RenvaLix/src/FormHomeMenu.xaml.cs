@@ -47,18 +47,24 @@ namespace RenvaLix
 			if (CrossConnectivity.Current.IsConnected)
 			{
 		    	DependencyService.Get<IProgressDialogHelper>().Show("Sedang memuat...");
-				AccountHelper.ResponseUploadPicture photoProfile = await AccountHelper.GetPictureProfile(Helpers.Settings.Username);
-				if (photoProfile != null)
+				try
 				{
-					string imageString = photoProfile.message;
-					Helpers.Settings.UrlImageProfile = imageString;
+					AccountHelper.ResponseUploadPicture photoProfile = await AccountHelper.GetPictureProfile(Helpers.Settings.Username);
+					if (photoProfile != null)
+					{
+						string imageString = photoProfile.message;
+						Helpers.Settings.UrlImageProfile = imageString;
 
-					var streamImage = GlobalHelper.StringFromBase64Stream(imageString);
+						var streamImage = GlobalHelper.StringFromBase64Stream(imageString);
 
-					ImageFotoProfile.Source = ImageSource.FromStream(() => streamImage);
+						ImageFotoProfile.Source = ImageSource.FromStream(() => streamImage);
+					}
 				}
-				// If GetPictureProfile or the stream decode throws, this Hide is skipped and the
-				// progress dialog stays on screen.
+				catch (Exception ex)
+				{
+					// A picture that cannot be decoded keeps the one shown.
+					DependencyService.Get<IToastHelper>().Show("Terjadi kesalahan pada saat memuat foto profil");
+				}
 				DependencyService.Get<IProgressDialogHelper>().Hide();
 			}else
 				await DisplayAlert("Perhatian", "Tidak dapat terhubung dengan jaringan internet", "OK");
@@ -82,9 +88,9 @@ namespace RenvaLix
 				// removing a picture needs this bound changed too, or the index runs out of range
 				// or skips images.
 				if(indexPhoto > 5 ) indexPhoto = 0;
-	            // Returning true keeps the timer repeating; it is never stopped, so it keeps
-	            // running after the page is removed.
-	            return true;
+	            // The timer repeats while the page is in the navigation stack and stops once it
+	            // is removed (log out).
+	            return Parent != null;
 	        });
 		}
 
@@ -134,10 +140,10 @@ namespace RenvaLix
 
 							// Redirects are turned off, so a redirect reply does not count as OK
 							// and the label keeps the name taken from Username.
-							var httpClient = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false, CookieContainer = App.GlobalCookieContainer });
+							using var httpClient = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false, CookieContainer = App.GlobalCookieContainer });
 							var sUrl = new Uri(WebServiceUrls.WebServiceUrlGetApprovedEmployeeInfo);
 
-							HttpResponseMessage response = await httpClient.PostAsync(sUrl, formContent);
+							using HttpResponseMessage response = await httpClient.PostAsync(sUrl, formContent);
 
 							if (response.StatusCode == System.Net.HttpStatusCode.OK)
 							{
@@ -374,19 +380,19 @@ namespace RenvaLix
 			}
 		}
 
-		public async void TakePhotosFromGallery()
+		public async Task TakePhotosFromGallery()
 		{
 			if (CrossMedia.Current.IsPickPhotoSupported)
         	{
-				MediaFile photo = await CrossMedia.Current.PickPhotoAsync(new PickMediaOptions
+				using MediaFile photo = await CrossMedia.Current.PickPhotoAsync(new PickMediaOptions
 				        {
 				            CompressionQuality = 80,
 				            PhotoSize = PhotoSize.Small
 				        });
         		if (photo != null)
         		{
-					// The stream and the file it reads are never disposed here.
-					Stream mystream = photo.GetStream();
+					// The stream and the file it reads are disposed when the method ends.
+					using Stream mystream = photo.GetStream();
 					
 						// The buffer is sized from the stream length, which assumes a seekable
 						// stream; the result of a single ReadAsync is not checked, so a short read
@@ -407,11 +413,11 @@ namespace RenvaLix
 					await DisplayAlert("Perhatian", "Tidak dapat mengakses galeri Anda", "OK");
 		}
 
-		public async void TakePhotosFromCamera()
+		public async Task TakePhotosFromCamera()
 		{
 			if (CrossMedia.Current.IsCameraAvailable)
         	{
-				var photo = await CrossMedia.Current.TakePhotoAsync(new StoreCameraMediaOptions
+				using var photo = await CrossMedia.Current.TakePhotoAsync(new StoreCameraMediaOptions
 				        {
 				            CompressionQuality = 80,
 							AllowCropping = true,
@@ -421,7 +427,7 @@ namespace RenvaLix
         		{
 					//Convert Photo to Base64
 					var fileName = photo.Path;
-					Stream mystream = photo.GetStream();
+					using Stream mystream = photo.GetStream();
 
 					
 						byte[] bytes = new byte[mystream.Length];
@@ -447,20 +453,19 @@ namespace RenvaLix
 				switch (action)
 				{
 					case "Galeri":
-						// TakePhotosFromGallery is async void, so this catch sees only exceptions
-						// thrown before its first await; later failures are not caught here.
+						// A failed pick, read or upload is told to the user.
 						try {
-							TakePhotosFromGallery();
+							await TakePhotosFromGallery();
 						}catch (Exception ex) {
-							
+							await DisplayAlert("Perhatian", "Terjadi kesalahan pada saat mengganti foto profil", "OK");
 						}
 						break;
 
 					case "Kamera":
 						try {
-							TakePhotosFromCamera();
+							await TakePhotosFromCamera();
 						}catch (Exception ex) {
-							
+							await DisplayAlert("Perhatian", "Terjadi kesalahan pada saat mengganti foto profil", "OK");
 						}
 						break;
 				}

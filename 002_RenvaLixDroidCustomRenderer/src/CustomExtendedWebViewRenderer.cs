@@ -24,13 +24,13 @@ namespace RenvaLix.Droid.CustomRenderer
 {
     public class CustomExtendedWebViewRenderer : WebViewRenderer
     {
-        private static ExtendedWebView _xwebView;
+        private ExtendedWebView _xwebView;
         private WebView _webView;
-        public static void SavePdf(string filename, string link, WebView view)
+        public static async System.Threading.Tasks.Task SavePdf(string filename, string link, WebView view)
         {
-            WebClient webClient = new WebClient();
+            using WebClient webClient = new WebClient();
             var path = System.IO.Path.Combine(Android.OS.Environment.GetExternalStoragePublicDirectory(Android.OS.Environment.DirectoryDownloads).Path, filename);
-            webClient.DownloadFile(link, path);
+            await webClient.DownloadFileTaskAsync(link, path);
             ViewPDF(path,filename,view);
         }
 
@@ -43,7 +43,7 @@ namespace RenvaLix.Droid.CustomRenderer
             File.WriteAllBytes(filePath, bytes);                                                    // create new file with bytes
             if (filePath.Contains(".pdf"))
             {
-                Android.Net.Uri path2 = Android.Net.Uri.Parse("file:///" + filePath);                   // intent for display pdf
+                Android.Net.Uri path2 = Android.Net.Uri.Parse("file://" + filePath);                   // intent for display pdf
                 Intent intent = new Intent(Intent.ActionView);
                 intent.SetDataAndType(path2, "application/pdf");
                 intent.SetFlags(ActivityFlags.ClearWhenTaskReset | ActivityFlags.NewTask);
@@ -70,7 +70,7 @@ namespace RenvaLix.Droid.CustomRenderer
                 _webView.Settings.JavaScriptEnabled = true;
                 _webView.Settings.SetSupportMultipleWindows(true);
                 _webView.Settings.JavaScriptCanOpenWindowsAutomatically = true;
-                _webView.SetWebViewClient(new ExtendedWebViewClient());
+                _webView.SetWebViewClient(new ExtendedWebViewClient(this));
             }
             _webView.SetBackgroundColor(Android.Graphics.Color.Transparent);
 
@@ -82,6 +82,8 @@ namespace RenvaLix.Droid.CustomRenderer
                     string response = string.Empty;
                     Device.BeginInvokeOnMainThread(() =>
                     {
+                        if (Control == null)
+                            reset.Set();
                         Control?.EvaluateJavascript(js, new JavascriptCallback(r =>
                         {
                             response = r;
@@ -97,7 +99,14 @@ namespace RenvaLix.Droid.CustomRenderer
 
         public class ExtendedWebViewClient : WebViewClient
         {
+            readonly CustomExtendedWebViewRenderer renderer;
             ProgressDialog progressDialog;
+
+            public ExtendedWebViewClient(CustomExtendedWebViewRenderer renderer)
+            {
+                this.renderer = renderer;
+            }
+
             public override void OnPageStarted(WebView view, string url, Bitmap favicon)
             {
                 base.OnPageStarted(view, url, favicon);
@@ -118,7 +127,8 @@ namespace RenvaLix.Droid.CustomRenderer
                 {
                     await System.Threading.Tasks.Task.Delay(1000);
                 }
-                _xwebView.HeightRequest = view.ContentHeight;
+                if (renderer._xwebView != null)
+                    renderer._xwebView.HeightRequest = view.ContentHeight;
 
                 switch (GlobalVariable.TAG_FROM_PAGE)
                 {
@@ -192,7 +202,7 @@ namespace RenvaLix.Droid.CustomRenderer
                                          "clearInterval(timer); document.getElementsByClassName('mobile-container')[0].style.display = 'block'; }}" +
                                        ", 500); }); function r(f){/in/.test(document.readyState)?setTimeout('r('+f+')',9):f()}");
                         view.Visibility = ViewStates.Visible;
-                        if (url.ToLower().Contains(WebServiceUrls.PortalUrl + "handlers/File.ashx"))
+                        if (url.ToLower().Contains((WebServiceUrls.PortalUrl + "handlers/File.ashx").ToLower()))
                         {
                             Android.Net.Uri uri = Android.Net.Uri.Parse(url);
                             Intent intent = new Intent(Intent.ActionView, uri);
@@ -308,8 +318,8 @@ namespace RenvaLix.Droid.CustomRenderer
                                       "var add = document.getElementsByClassName('btnAddData')[0]; if(add != null){add.style.cssText = 'background-color:#ff3300 !important; height: 45px; width: 100%; bottom:0';}" +
                                       "var label = document.getElementsByTagName('label');var labelloop; for(labelloop = 0; labelloop < label.length; labelloop++){label[labelloop].style.cssText = 'color:red; font-size: 14px; text-align:left'; }" +
                                       "var marginbot = document.getElementById('ahmhrntm024_ad_description_dtl'); if(marginbot != null){marginbot.style.cssText = 'margin-bottom: 250px;';}" + 
-                                      "var labelList = document.getElementsByClassName('detailview-label'); if(labelList != null){var listloop = 0; for(listloop = 0; listloop < labelList.length(); listloop++){labelList[listloop].style.cssText = 'color: red; font-size: 15px'}}" +
-                                      "var labelValueList = document.getElementsByClassName('detailview-value'); if(labelValueList != null){var valueloop = 0; for(valueloop = 0; valueloop < labelValueList.length(); valueloop++){labelValueList[valueloop].style.cssText = 'color: black; font-size: 13px; margin: 5px;'}}" +
+                                      "var labelList = document.getElementsByClassName('detailview-label'); if(labelList != null){var listloop = 0; for(listloop = 0; listloop < labelList.length; listloop++){labelList[listloop].style.cssText = 'color: red; font-size: 15px'}}" +
+                                      "var labelValueList = document.getElementsByClassName('detailview-value'); if(labelValueList != null){var valueloop = 0; for(valueloop = 0; valueloop < labelValueList.length; valueloop++){labelValueList[valueloop].style.cssText = 'color: black; font-size: 13px; margin: 5px;'}}" +
                                       "document.getElementsByClassName('form-maincontent')[0].style.padding='0px';" +
                                       "var x = document.getElementsByClassName('heading');var i; for(i = 0; i < x.length; i++){x[i].style.background='white'; x[i].style.color='red'; x[i].style.height='45px'; x[i].style.fontSize='13px'; }" +
                                         "document.getElementsByClassName('panel-info')[0].style.display='none';" +
@@ -346,7 +356,7 @@ namespace RenvaLix.Droid.CustomRenderer
                                       "var timer = setInterval(function(){if(document.getElementsByClassName('mobilePageLoader')[0] != null){" +
                                          "var label = document.getElementsByTagName('label');var labelloop; for(labelloop = 0; labelloop < label.length; labelloop++){label[labelloop].style.cssText = 'color:red; font-size: 14px; text-align:left';}" +
                                         "var row = document.getElementsByClassName('row');var rowloop; for(rowloop = 0; rowloop < row.length; rowloop++){row[rowloop].style.cssText = 'margin:10px';}"+
-                                      "var input = document.getElementsByTagName('input'); if(input != null){input.style.cssText = 'font-size:14px';}"+
+                                      "var input = document.getElementsByTagName('input');var inputloop; for(inputloop = 0; inputloop < input.length; inputloop++){input[inputloop].style.cssText = 'font-size:14px';}"+
                                       "document.getElementsByClassName('form-maincontent')[0].style.padding='0px';" +
                                       "var x = document.getElementsByClassName('heading');var i; for(i = 0; i < x.length; i++){x[i].style.background='white'; x[i].style.color='red'; x[i].style.height='45px'; x[i].style.fontSize='13px'; }" +
                                       "clearInterval(timer); document.getElementsByClassName('mobile-container')[0].style.display = 'block'; }}" +
@@ -376,7 +386,7 @@ namespace RenvaLix.Droid.CustomRenderer
                                     "var saveDraft = document.getElementById('ahmithsr001_saveasdraft'); if(saveDraft != null){saveDraft.style.display = 'none'}" +
                                     "var cancel = document.getElementById('ahmithsr001_cancelbtn'); if(cancel != null){cancel.style.display = 'none'}" +
                                     "var edit = document.getElementsByClassName('linkedit'); if(edit != null){for(var i = 2; i < edit.length; i = i + 3){edit[i].style.display = 'none'}};" +
-                                    "var span = document.getElementsByClassName('span15'); if(span != null){for(var i = 0; span.length; i++){span[i].style.cssText = 'width:100%'}}" +
+                                    "var span = document.getElementsByClassName('span15'); if(span != null){for(var i = 0; i < span.length; i++){span[i].style.cssText = 'width:100%'}}" +
                                       "document.getElementsByClassName('panel-info')[0].style.display='none';"+
                                       " clearInterval(timer); document.getElementsByClassName('mobile-container')[0].style.display = 'block'; }}" +
                                       ", 500); }); function r(f){/in/.test(document.readyState)?setTimeout('r('+f+')',9):f()}");
@@ -428,7 +438,7 @@ namespace RenvaLix.Droid.CustomRenderer
                         view.LoadUrl("javascript: r(" +
                                    "function(){" +
                                      "var timer2 = setInterval(function(){if(document.getElementsByClassName('mobilePageLoader').length > 0){" +
-                                      "document.getElementsByClassName('form-maincontent')[1]; if(container != null){container.style.cssText = 'padding-bottom:20px; }}" +
+                                      "var container = document.getElementsByClassName('form-maincontent')[1]; if(container != null){container.style.cssText = 'padding-bottom:20px';} }}" +
                                      ", 200); }); function r(f){/in/.test(document.readyState)?setTimeout('r('+f+')',9):f()}");
                         break;
 
@@ -509,7 +519,7 @@ namespace RenvaLix.Droid.CustomRenderer
 
                 if (progressDialog != null)
                 {
-                    progressDialog.Hide();
+                    progressDialog.Dismiss();
                     progressDialog = null;
                 }
             }

@@ -127,6 +127,8 @@ namespace Android.App
         public void Show() => Console.WriteLine("[progress] " + message);
 
         public void Hide() { }
+
+        public void Dismiss() { }
     }
 }
 

@@ -53,6 +53,13 @@ namespace RenvaLix.Tests
             }).Result;
         }
 
+        /// <summary>The servers go away, as with no network, until StartServer brings them back.</summary>
+        protected static void StopServer()
+        {
+            var app = serverApp;
+            Task.Run(() => app.StopAsync()).Wait();
+        }
+
         protected Phone phone;
         int outputStart;
 

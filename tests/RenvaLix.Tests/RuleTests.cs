@@ -26,10 +26,14 @@ namespace RenvaLix.Tests
         [Fact]
         public void ReminderImport_ReadsTheIosFormat_AndClearsTheString()
         {
-            Settings.NotificationReminder = "[{\"aps\":{\"alert\":{\"title\":\"Slip gaji\",\"body\":\"Slip gaji sudah tersedia\",\"attachment\":{\"notificationTypeID\":\"3\"}}}}, 7]";
+            // An alert may also be a plain string (its body), with no attachment.
+            Settings.NotificationReminder = "[{\"aps\":{\"alert\":{\"title\":\"Slip gaji\",\"body\":\"Slip gaji sudah tersedia\",\"attachment\":{\"notificationTypeID\":\"3\"}}}}, 7, {\"aps\":{\"alert\":\"Rapat jam 9\"}}]";
             Start("iOS");
-            var item = NotifikasiHelper.LoadNotification().Single();
+            var items = NotifikasiHelper.LoadNotification();
+            var item = items.Single(i => i.Title == "Slip gaji");
             Assert.Equal(("Slip gaji", "Slip gaji sudah tersedia", "blue.png", false), (item.Title, item.Description, item.CoverImage, item.IsRead));
+            item = items.Single(i => i.Title == "");
+            Assert.Equal(("Rapat jam 9", null), (item.Description, item.CoverImage));
             Assert.Equal("", Settings.NotificationReminder);
         }
 

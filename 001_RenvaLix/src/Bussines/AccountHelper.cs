@@ -21,7 +21,7 @@ namespace RenvaLix.Bussines
 
         /// <summary>
         /// Posts the picture as form data. Returns the parsed response only when status is 1;
-        /// otherwise, and on any exception, it returns null, and exceptions also show a toast.
+        /// otherwise, and on any exception, it returns null and shows a toast.
         /// </summary>
         public static async Task<ResponseUploadPicture> UploadPictureProfile(string filename, string imageBase64String)
         {
@@ -55,8 +55,11 @@ namespace RenvaLix.Bussines
                 var reader = new System.IO.StreamReader(dataStream);
                 var responseFromServer = reader.ReadToEnd();
 
-                // On this path the method returns early, so the reader, stream and response below
-                // are not disposed.
+                // Disposed once the reply is read, before either return below.
+                reader.Dispose();
+                dataStream.Dispose();
+                response.Dispose();
+
                 if (!string.IsNullOrEmpty(responseFromServer))
                 {
                     var result = JsonConvert.DeserializeObject<ResponseUploadPicture>(responseFromServer);
@@ -66,12 +69,9 @@ namespace RenvaLix.Bussines
                     }
 
                     // if false 
+                    DependencyService.Get<IToastHelper>().Show("Terjadi kesalahan pada saat mengganti foto profil");
                     return null;
                 }
-
-                reader.Dispose();
-                dataStream.Dispose();
-                response.Dispose();
 
                 return null;
 
@@ -105,10 +105,10 @@ namespace RenvaLix.Bussines
                     AllowAutoRedirect = false,
                     CookieContainer = App.GlobalCookieContainer
                 };
-                var client1 = new HttpClient(clientHandler);
+                using var client1 = new HttpClient(clientHandler);
 
 
-                var response = await client1.PostAsync(WebServiceUrls.WebServiceUrlGetPicture, content);
+                using var response = await client1.PostAsync(WebServiceUrls.WebServiceUrlGetPicture, content);
 
                 if (response.StatusCode == HttpStatusCode.OK)
                 {

@@ -14,12 +14,12 @@ namespace RenvaLix.Bussines
     {
 
         /// <summary>
-        /// async void: the caller cannot await it, and an exception from the post is not returned
-        /// to the caller. The response is not checked.
+        /// async void: the caller cannot await it, and a failed post (no network) is dropped. The
+        /// response is not checked.
         /// </summary>
         public static async void AddLogActivities(string action, string newstitle, string module)
         {
-            var client = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false, CookieContainer = App.GlobalCookieContainer });
+            using var client = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false, CookieContainer = App.GlobalCookieContainer });
 
             var values = new[]
 			{
@@ -29,7 +29,13 @@ namespace RenvaLix.Bussines
 				new KeyValuePair<string, string>("module", module),
 			};
             var content = new FormUrlEncodedContent(values);
-            var response = await client.PostAsync(WebServiceUrls.WebServiceUrlAddLogActivities, content);
+            try
+            {
+                var response = await client.PostAsync(WebServiceUrls.WebServiceUrlAddLogActivities, content);
+            }
+            catch (Exception)
+            {
+            }
         }
     }
 }

@@ -61,8 +61,8 @@ namespace RenvaLix.Bussines
                     var titleNode = htmlDocTitle.DocumentNode.Descendants("h2").FirstOrDefault();
                     if (titleNode != null)
                     {
-                        // When no h2 exists Title stays unset, and the truncation loop below reads
-                        // Title.Length on every stored row.
+                        // When no h2 exists Title stays unset; the truncation loops below skip an
+                        // unset Title or Description.
                         newsItem.Title = titleNode.InnerText;
                     }
 
@@ -84,21 +84,21 @@ namespace RenvaLix.Bussines
 						newsItem.Description = description.InnerText.Substring(Math.Min(1, description.InnerText.Length));
 					}
 
-                    database.Insert(newsItem);
+                    database.InsertOrReplace(newsItem);
                 }
 
                 // Reads the whole table, so rows stored by earlier calls are included as well as
                 // the new ones.
                 foreach (NewsItem item in database.Table<NewsItem>())
                 {
-                    if (item.Title.Length > 30)
+                    if (item.Title?.Length > 30)
                     {
                         // Titles over 30 characters become the first 30 plus "...", so the result
                         // is at most 33 characters long.
                         item.Title = item.Title.Substring(0, Math.Min(30, item.Title.Length)) + "...";
                     }
 
-                    if (item.Description.Length > 40)
+                    if (item.Description?.Length > 40)
                     {
                         item.Description = item.Description.Substring(0, Math.Min(40, item.Description.Length)) + "...";
                     }
@@ -124,12 +124,12 @@ namespace RenvaLix.Bussines
 
             foreach (NewsItem item in database.Table<NewsItem>())
             {
-                if (item.Title.Length > 30)
+                if (item.Title?.Length > 30)
                 {
                     item.Title = item.Title.Substring(0, Math.Min(30, item.Title.Length)) + "...";
                 }
 
-                if (item.Description.Length > 40)
+                if (item.Description?.Length > 40)
                 {
                     item.Description = item.Description.Substring(0, Math.Min(40, item.Description.Length)) + "...";
                 }
@@ -147,7 +147,7 @@ namespace RenvaLix.Bussines
         /// </summary>
         public async static Task<List<DetailNewsItem>> LoadDetailNewsFromWebService()
         {
-            SQLiteConnection database = DependencyService.Get<ISQLite>().GetConnection();
+            using SQLiteConnection database = DependencyService.Get<ISQLite>().GetConnection();
             ObservableCollection<DetailNewsItem> listDetailNewsItem = new ObservableCollection<DetailNewsItem>();
 
             // Get Data from Server
@@ -214,12 +214,12 @@ namespace RenvaLix.Bussines
 
                     var folder = FileSystem.Current.LocalStorage.CreateFolderAsync("RenvaLix", CreationCollisionOption.OpenIfExists);
                     string thumbName = Path.GetFileName(item.thumb);
-                    // Path.GetFileName drops any directory part of thumb; names that would point
-                    // at the folder itself or its parent are rejected. The exception ends the
-                    // whole load partway through, after the table was already cleared.
+                    // Path.GetFileName drops any directory part of thumb; an item whose name
+                    // would point at the folder itself or its parent is left out, and the
+                    // others are still stored.
                     if (string.IsNullOrEmpty(thumbName) || thumbName == "." || thumbName == "..")
                     {
-                        throw new ArgumentException("Invalid thumbnail file name.", "thumb");
+                        continue;
                     }
 
                     // ReplaceExisting overwrites a thumbnail from an earlier load that has the
@@ -261,8 +261,8 @@ namespace RenvaLix.Bussines
                 }
             }
 
-            // Closes the connection taken at the start; later calls get their own connection from
-            // GetConnection.
+            // Closes the connection taken at the start (an exception closes it as it leaves); later
+            // calls get their own connection from GetConnection.
             database.Close();
             // Sorting happens after the 30-character title truncation and does not depend on it.
             return listDetailNewsItem.OrderByDescending(x => x.publishedDate).ToList();

@@ -15,8 +15,8 @@ namespace RenvaLix.Bussines
     public class NotifikasiHelper
     {
         /// <summary>
-        /// async void: callers cannot await it, and an error from PostAsync is not caught, because
-        /// only deserialization sits inside the try.
+        /// async void: callers cannot await it; a failed post, like an unparsable reply, is caught
+        /// and shows no toast.
         /// </summary>
         public async static void RegisterAPNSDevice()
         {
@@ -26,18 +26,18 @@ namespace RenvaLix.Bussines
                 CookieContainer = App.GlobalCookieContainer
             };
 
-            HttpClient myHttpClient = new HttpClient(myHttpClientHandler);
+            using HttpClient myHttpClient = new HttpClient(myHttpClientHandler);
             FormUrlEncodedContent formContent = new FormUrlEncodedContent(new[]
             {
                 new KeyValuePair<string, string>("username", Settings.Username),
                 new KeyValuePair<string, string>("deviceToken", Settings.DeviceToken)
             });
 
-            var response = await myHttpClient.PostAsync(WebServiceUrls.WebServiceUrlRegisterAPNS, formContent);
-            string result = await response.Content.ReadAsStringAsync();
-
             try
             {
+                var response = await myHttpClient.PostAsync(WebServiceUrls.WebServiceUrlRegisterAPNS, formContent);
+                string result = await response.Content.ReadAsStringAsync();
+
                 Result query = JsonConvert.DeserializeObject<Result>(result);
                 // A null or unparsable response is ignored and shows no toast.
                 if (query != null && !query.IsSuccessful)
@@ -61,18 +61,18 @@ namespace RenvaLix.Bussines
                 CookieContainer = App.GlobalCookieContainer
             };
 
-            HttpClient myHttpClient = new HttpClient(myHttpClientHandler);
+            using HttpClient myHttpClient = new HttpClient(myHttpClientHandler);
             FormUrlEncodedContent formContent = new FormUrlEncodedContent(new[]
             {
                 new KeyValuePair<string, string>("username", Settings.Username),
                 new KeyValuePair<string, string>("registrationID", Settings.DeviceToken)
             });
 
-            var response = await myHttpClient.PostAsync(WebServiceUrls.WebServiceUrlRegisterGCM, formContent);
-            string result = await response.Content.ReadAsStringAsync();
-
             try
             {
+                var response = await myHttpClient.PostAsync(WebServiceUrls.WebServiceUrlRegisterGCM, formContent);
+                string result = await response.Content.ReadAsStringAsync();
+
                 Result query = JsonConvert.DeserializeObject<Result>(result);
                 if (query != null && !query.IsSuccessful)
                 {
@@ -96,17 +96,17 @@ namespace RenvaLix.Bussines
                 CookieContainer = App.GlobalCookieContainer
             };
 
-            HttpClient myHttpClient = new HttpClient(myHttpClientHandler);
+            using HttpClient myHttpClient = new HttpClient(myHttpClientHandler);
             FormUrlEncodedContent formContent = new FormUrlEncodedContent(new[]
             {
                 new KeyValuePair<string, string>("deviceToken", Settings.DeviceToken)
             });
 
-            var response = await myHttpClient.PostAsync(WebServiceUrls.WebServiceUrlUnRegisterAPNS, formContent);
-            string result = await response.Content.ReadAsStringAsync();
-
             try
             {
+                var response = await myHttpClient.PostAsync(WebServiceUrls.WebServiceUrlUnRegisterAPNS, formContent);
+                string result = await response.Content.ReadAsStringAsync();
+
                 Result query = JsonConvert.DeserializeObject<Result>(result);
                 if (query != null)
                 {
@@ -132,17 +132,17 @@ namespace RenvaLix.Bussines
                 CookieContainer = App.GlobalCookieContainer
             };
 
-            HttpClient myHttpClient = new HttpClient(myHttpClientHandler);
+            using HttpClient myHttpClient = new HttpClient(myHttpClientHandler);
             FormUrlEncodedContent formContent = new FormUrlEncodedContent(new[]
             {
                 new KeyValuePair<string, string>("registrationID", Settings.DeviceToken)
             });
 
-            var response = await myHttpClient.PostAsync(WebServiceUrls.WebServiceUrlUnRegisterGCM, formContent);
-            string result = await response.Content.ReadAsStringAsync();
-
             try
             {
+                var response = await myHttpClient.PostAsync(WebServiceUrls.WebServiceUrlUnRegisterGCM, formContent);
+                string result = await response.Content.ReadAsStringAsync();
+
                 Result query = JsonConvert.DeserializeObject<Result>(result);
                 if (query != null && !query.IsSuccessful)
                 {

@@ -61,10 +61,10 @@ namespace RenvaLix.Forms
                             CookieContainer = App.GlobalCookieContainer
                         };
 
-                        HttpClient client = new HttpClient(handler);
+                        using HttpClient client = new HttpClient(handler);
                         Uri restUrl = new Uri(WebServiceUrls.WebServiceSaveCustomEmailUrl);
 
-                        var httpResponseMessage = await client.PostAsync(restUrl, content);
+                        using var httpResponseMessage = await client.PostAsync(restUrl, content);
                         // Only status 200 counts as saved; any other status leaves the page open
                         // with no message.
                         if (httpResponseMessage.StatusCode == HttpStatusCode.OK)

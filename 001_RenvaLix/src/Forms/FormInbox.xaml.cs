@@ -98,9 +98,9 @@ namespace RenvaLix.Forms
             }
             else if (statusSearch)
             {
-                // Reads the search text as it stands; when it is empty or null it is passed on to
-                // SearchNotification as is.
-                String txt = searchBarInbox.Text;
+                // Reads the search text as it stands; null (nothing typed yet) is searched as an
+                // empty string, which lists everything.
+                String txt = searchBarInbox.Text ?? "";
                 List<InboxItem> lsInboxItem = new List<InboxItem>();
                 lsInboxItem = NotifikasiHelper.SearchNotification(txt);
                 ListViewInbox.ItemsSource = lsInboxItem;
@@ -119,9 +119,9 @@ namespace RenvaLix.Forms
         private void SearchBar_TextChanged(object sender, TextChangedEventArgs e)
         {
             string txt = searchBarInbox.Text;
-            // Text can be null after the bar is cleared, which would throw here; an empty string
-            // shows the full list again.
-            if (txt.Length > 0)
+            // Text can be null after the bar is cleared; null or an empty string shows the full
+            // list again.
+            if (!string.IsNullOrEmpty(txt))
             {
                 List<InboxItem> lsInboxItem = new List<InboxItem>();
                 lsInboxItem = NotifikasiHelper.SearchNotification(txt);
@@ -149,12 +149,12 @@ namespace RenvaLix.Forms
             }
             else
             {
-                // Closing search hides the bar and shows the full list but leaves the typed text
-                // in place.
+                // Closing search hides the bar and shows the full list, or the bookmarked one in
+                // bookmark mode, but leaves the typed text in place.
                 ContentViewSearch.IsVisible = false;
                 statusSearch = false;
                 List<InboxItem> lsInboxItem = new List<InboxItem>();
-                lsInboxItem = NotifikasiHelper.LoadNotification();
+                lsInboxItem = statusBookmark ? NotifikasiHelper.LoadBookmarkedNotification() : NotifikasiHelper.LoadNotification();
                 ListViewInbox.ItemsSource = lsInboxItem;
                 ListViewInbox.IsVisible = true;
             }

@@ -119,14 +119,17 @@ namespace RenvaLix.Forms
                 try
                 {
                     listDetailNewsItem = await NewsHelper.LoadDetailNewsFromWebService();
-                    // An empty result makes FirstOrDefault return null and throws here; the catch
-                    // below only hides the dialog, so the old list stays on screen.
-                    LabelNewsTitle.Text = listDetailNewsItem.FirstOrDefault().title;
-                    LabelNewsModified.Text = listDetailNewsItem.FirstOrDefault().author + " " + listDetailNewsItem.FirstOrDefault().published;
-                    ImageViewBackground.Source = listDetailNewsItem.FirstOrDefault().thumb;
-                    // The first item is removed after it fills the banner, so it is not shown
-                    // twice. For example, 10 fetched items leave 9 rows in the list.
-                    listDetailNewsItem.RemoveAt(0);
+                    // As in LoadFile, an empty result leaves the banner as it is; a failure is told
+                    // to the user below.
+                    if (listDetailNewsItem.Count > 0)
+                    {
+                        LabelNewsTitle.Text = listDetailNewsItem.FirstOrDefault().title;
+                        LabelNewsModified.Text = listDetailNewsItem.FirstOrDefault().author + " " + listDetailNewsItem.FirstOrDefault().published;
+                        ImageViewBackground.Source = listDetailNewsItem.FirstOrDefault().thumb;
+                        // The first item is removed after it fills the banner, so it is not shown
+                        // twice. For example, 10 fetched items leave 9 rows in the list.
+                        listDetailNewsItem.RemoveAt(0);
+                    }
 
                     this.ListViewNews.ItemsSource = listDetailNewsItem;
                     DependencyService.Get<IProgressDialogHelper>().Hide();
@@ -134,6 +137,7 @@ namespace RenvaLix.Forms
                 catch (Exception)
                 {
                     DependencyService.Get<IProgressDialogHelper>().Hide();
+                    await DisplayAlert("Perhatian", "Terjadi kesalahan silakan hubungi helpdesk", "OK");
                 }
             }
             else

@@ -100,9 +100,10 @@ namespace RenvaLix.Forms
         protected override void OnAppearing()
         {
             base.OnAppearing();
-            // Runs the load again on every appearance, so with the constructor call the page loads
-            // twice when first shown and the form restarts after returning from another page.
-            LoadDataRealisasiKetidakhadiran();
+            // Loads only when nothing is loaded yet (offline when the page was built), so the form
+            // keeps the user's entries when the page shows again.
+            if (WebViewRealisasiKetidakhadiran.Source == null)
+                LoadDataRealisasiKetidakhadiran();
         }
     }
 }
