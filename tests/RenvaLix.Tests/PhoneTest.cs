@@ -53,13 +53,6 @@ namespace RenvaLix.Tests
             }).Result;
         }
 
-        /// <summary>The servers go away, as with no network, until StartServer brings them back.</summary>
-        protected static void StopServer()
-        {
-            var app = serverApp;
-            Task.Run(() => app.StopAsync()).Wait();
-        }
-
         protected Phone phone;
         int outputStart;
 
@@ -92,6 +85,21 @@ namespace RenvaLix.Tests
             if (commands.Length == 0)
                 phone.RunUntilIdle();
             return Printed() + phone.Screen();
+        }
+
+        /// <summary>Runs the commands with the servers gone, as with no network; a new server comes back after them.</summary>
+        protected string DoWithoutServers(params string[] commands)
+        {
+            var app = serverApp;
+            Task.Run(() => app.StopAsync()).Wait();
+            try
+            {
+                return Do(commands);
+            }
+            finally
+            {
+                StartServer();
+            }
         }
 
         /// <summary>What was printed (toasts, intents, outbox, activities) since the last call.</summary>
