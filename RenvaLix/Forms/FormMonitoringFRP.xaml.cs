@@ -1,6 +1,17 @@
+using RenvaLix.Bussines;
+using RenvaLix.Constants;
+using RenvaLix.CustomControls;
+using RenvaLix.Entities;
+using RenvaLix.Helpers;
+using RenvaLix.Interfaces;
+using Plugin.Connectivity;
+using System;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
 namespace RenvaLix.Forms {
-	[Xamarin.Forms.Xaml.XamlCompilation(Xamarin.Forms.Xaml.XamlCompilationOptions.Compile)]
-	public partial class FormMonitoringFRP : RenvaLix.CustomControls.CustomContentPage {
+	[XamlCompilation(XamlCompilationOptions.Compile)]
+	public partial class FormMonitoringFRP : CustomContentPage {
 		public FormMonitoringFRP() {
 			InitializeComponent();
 			if (EnableBackButtonOverride) {
@@ -18,8 +29,8 @@ namespace RenvaLix.Forms {
 			}
 			// These flags are set before loading and again on success, so they hold even when
 			// offline.
-			RenvaLix.Entities.GlobalVariable.TAG_FROM_PAGE = "MonitoringFRP";
-			RenvaLix.Entities.GlobalVariable.TAG_LOADING = true;
+			GlobalVariable.TAG_FROM_PAGE = "MonitoringFRP";
+			GlobalVariable.TAG_LOADING = true;
 			LoadMonitoringFRP();
 		}
 
@@ -27,15 +38,15 @@ namespace RenvaLix.Forms {
 			try {
 				// The visit is logged only when connected, before the portal form is requested
 				// with the user's token.
-				if (Plugin.Connectivity.CrossConnectivity.Current.IsConnected) {
-					RenvaLix.Bussines.LogHelper.AddLogActivities("Lihat", null, "MonitoringFRP");
-					RenvaLix.Entities.GlobalVariable.TAG_FROM_PAGE = "MonitoringFRP";
-					WebViewMonitoringFRP.Source = RenvaLix.Constants.WebServiceUrls.PortalUrl + "DefaultMobile.aspx?token=" + RenvaLix.Helpers.Settings.AccessTokenUser + "&loadforms=1&appheader=0&#AHMITHSR009:1,";
+				if (CrossConnectivity.Current.IsConnected) {
+					LogHelper.AddLogActivities("Lihat", null, "MonitoringFRP");
+					GlobalVariable.TAG_FROM_PAGE = "MonitoringFRP";
+					WebViewMonitoringFRP.Source = WebServiceUrls.PortalUrl + "DefaultMobile.aspx?token=" + Settings.AccessTokenUser + "&loadforms=1&appheader=0&#AHMITHSR009:1,";
 				} else {
-					Xamarin.Forms.DependencyService.Get<RenvaLix.Interfaces.IToastHelper>().Show("Anda tidak terhubung dengan internet");
+					DependencyService.Get<IToastHelper>().Show("Anda tidak terhubung dengan internet");
 				}
-			} catch (System.Exception ex) {
-				Xamarin.Forms.DependencyService.Get<RenvaLix.Interfaces.IToastHelper>().Show(ex.Message);
+			} catch (Exception ex) {
+				DependencyService.Get<IToastHelper>().Show(ex.Message);
 			}
 		}
 	}

@@ -1,6 +1,17 @@
+using RenvaLix.Bussines;
+using RenvaLix.Constants;
+using RenvaLix.CustomControls;
+using RenvaLix.Entities;
+using RenvaLix.Helpers;
+using RenvaLix.Interfaces;
+using Plugin.Connectivity;
+using System;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
 namespace RenvaLix.Forms {
-	[Xamarin.Forms.Xaml.XamlCompilation(Xamarin.Forms.Xaml.XamlCompilationOptions.Compile)]
-	public partial class FormRequestBPKB : RenvaLix.CustomControls.CustomContentPage {
+	[XamlCompilation(XamlCompilationOptions.Compile)]
+	public partial class FormRequestBPKB : CustomContentPage {
 		public FormRequestBPKB() {
 			InitializeComponent();
 			if (EnableBackButtonOverride) {
@@ -18,22 +29,22 @@ namespace RenvaLix.Forms {
 			}
 			// Tags are set before loading, so other code sees this page even when the load stops
 			// offline.
-			RenvaLix.Entities.GlobalVariable.TAG_FROM_PAGE = "RequestBPKB";
-			RenvaLix.Entities.GlobalVariable.TAG_LOADING = true;
+			GlobalVariable.TAG_FROM_PAGE = "RequestBPKB";
+			GlobalVariable.TAG_LOADING = true;
 			LoadRequestBPKB();
 		}
 
 		public void LoadRequestBPKB() {
 			try {
-				if (Plugin.Connectivity.CrossConnectivity.Current.IsConnected) {
-					RenvaLix.Bussines.LogHelper.AddLogActivities("Lihat", null, "RequestBPKB");
+				if (CrossConnectivity.Current.IsConnected) {
+					LogHelper.AddLogActivities("Lihat", null, "RequestBPKB");
 					// Unlike the other forms, this URL has no "&" before the fragment marker.
-					WebviewRequestBPKB.Source = RenvaLix.Constants.WebServiceUrls.PortalUrl + "DefaultMobile.aspx?token=" + RenvaLix.Helpers.Settings.AccessTokenUser + "&loadforms=1&appheader=0#AHMHRESS022:1,";
+					WebviewRequestBPKB.Source = WebServiceUrls.PortalUrl + "DefaultMobile.aspx?token=" + Settings.AccessTokenUser + "&loadforms=1&appheader=0#AHMHRESS022:1,";
 				} else {
-					Xamarin.Forms.DependencyService.Get<RenvaLix.Interfaces.IToastHelper>().Show("Anda tidak terhubung dengan internet");
+					DependencyService.Get<IToastHelper>().Show("Anda tidak terhubung dengan internet");
 				}
-			} catch (System.Exception ex) {
-				Xamarin.Forms.DependencyService.Get<RenvaLix.Interfaces.IToastHelper>().Show(ex.Message);
+			} catch (Exception ex) {
+				DependencyService.Get<IToastHelper>().Show(ex.Message);
 			}
 		}
 	}

@@ -1,12 +1,16 @@
+using System.Collections.ObjectModel;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
 namespace RenvaLix.Forms {
-	[Xamarin.Forms.Xaml.XamlCompilation(Xamarin.Forms.Xaml.XamlCompilationOptions.Compile)]
-	public partial class FormMenuAttendence : Xamarin.Forms.ContentPage {
+	[XamlCompilation(XamlCompilationOptions.Compile)]
+	public partial class FormMenuAttendence : ContentPage {
 		/// <summary>
 		/// Lists attendance, leave and absence screens; each tapped item pushes its own page.
 		/// </summary>
 		public FormMenuAttendence() {
 			InitializeComponent();
-			Xamarin.Forms.NavigationPage.SetHasNavigationBar(this, true);
+			NavigationPage.SetHasNavigationBar(this, true);
 			SetListMenu();
 		}
 
@@ -15,7 +19,7 @@ namespace RenvaLix.Forms {
 		/// there.
 		/// </summary>
 		public void SetListMenu() {
-			var menu = new System.Collections.ObjectModel.ObservableCollection<string>();
+			var menu = new ObservableCollection<string>();
 			menu.Add("Laporan Kehadiran");
 			menu.Add("Info Cuti");
 			menu.Add("Pengajuan Ketidakhadiran");
@@ -24,7 +28,7 @@ namespace RenvaLix.Forms {
 			ListViewMenuAttendence.ItemsSource = menu;
 		}
 
-		private async void ListViewMenuAttendence_ItemTapped(object sender, Xamarin.Forms.ItemTappedEventArgs e) {
+		private async void ListViewMenuAttendence_ItemTapped(object sender, ItemTappedEventArgs e) {
 			string item = e.Item.ToString();
 			switch (item) {
 				case "Laporan Kehadiran":

@@ -1,6 +1,17 @@
+using RenvaLix.Bussines;
+using RenvaLix.Constants;
+using RenvaLix.CustomControls;
+using RenvaLix.Entities;
+using RenvaLix.Helpers;
+using RenvaLix.Interfaces;
+using Plugin.Connectivity;
+using System;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
 namespace RenvaLix.Forms {
-	[Xamarin.Forms.Xaml.XamlCompilation(Xamarin.Forms.Xaml.XamlCompilationOptions.Compile)]
-	public partial class FormMedical : RenvaLix.CustomControls.CustomContentPage {
+	[XamlCompilation(XamlCompilationOptions.Compile)]
+	public partial class FormMedical : CustomContentPage {
 		public FormMedical() {
 			InitializeComponent();
 			if (EnableBackButtonOverride) {
@@ -25,17 +36,17 @@ namespace RenvaLix.Forms {
 			try {
 				// When offline, nothing is logged and no source is set, so the web view stays
 				// blank apart from the toast.
-				if (Plugin.Connectivity.CrossConnectivity.Current.IsConnected) {
-					RenvaLix.Bussines.LogHelper.AddLogActivities("Lihat", null, "Pengobatan");
-					RenvaLix.Entities.GlobalVariable.TAG_FROM_PAGE = "Medical";
-					WebviewMedical.Source = RenvaLix.Constants.WebServiceUrls.PortalUrl + "DefaultMobile.aspx?token=" + RenvaLix.Helpers.Settings.AccessTokenUser + "&loadforms=1&appheader=0&#AHMHRESS006:1,";
+				if (CrossConnectivity.Current.IsConnected) {
+					LogHelper.AddLogActivities("Lihat", null, "Pengobatan");
+					GlobalVariable.TAG_FROM_PAGE = "Medical";
+					WebviewMedical.Source = WebServiceUrls.PortalUrl + "DefaultMobile.aspx?token=" + Settings.AccessTokenUser + "&loadforms=1&appheader=0&#AHMHRESS006:1,";
 				} else {
-					Xamarin.Forms.DependencyService.Get<RenvaLix.Interfaces.IToastHelper>().Show("Anda tidak terhubung dengan internet");
+					DependencyService.Get<IToastHelper>().Show("Anda tidak terhubung dengan internet");
 				}
-			} catch (System.Exception ex) {
+			} catch (Exception ex) {
 				// Any failure, including a missing toast service, is shown as its message instead
 				// of escaping the constructor.
-				Xamarin.Forms.DependencyService.Get<RenvaLix.Interfaces.IToastHelper>().Show(ex.Message);
+				DependencyService.Get<IToastHelper>().Show(ex.Message);
 			}
 		}
 	}
