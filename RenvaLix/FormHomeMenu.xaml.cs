@@ -55,7 +55,7 @@ namespace RenvaLix
 						string imageString = photoProfile.message;
 						Helpers.Settings.UrlImageProfile = imageString;
 
-						var streamImage = GlobalHelper.StringFromBase64Stream(imageString);
+						var streamImage = GlobalHelper.StreamFromBase64String(imageString);
 
 						ImageFotoProfile.Source = ImageSource.FromStream(() => streamImage);
 					}
@@ -274,8 +274,8 @@ namespace RenvaLix
 						await Navigation.PushAsync(newPageNews);
 						NavigationPage.SetHasNavigationBar(newPageNews, true);
 					}else{
-						var FormNews = new Forms.FormTabNews();
-						await Navigation.PushAsync(FormNews);
+						var newPageNews = new Forms.FormTabNews();
+						await Navigation.PushAsync(newPageNews);
 					}
 					break;
 

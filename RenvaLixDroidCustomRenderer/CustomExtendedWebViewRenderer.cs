@@ -43,9 +43,9 @@ namespace RenvaLix.Droid.CustomRenderer
             File.WriteAllBytes(filePath, bytes);                                                    // create new file with bytes
             if (filePath.Contains(".pdf"))
             {
-                Android.Net.Uri path2 = Android.Net.Uri.Parse("file://" + filePath);                   // intent for display pdf
+                Android.Net.Uri pdfUri = Android.Net.Uri.Parse("file://" + filePath);                   // intent for display pdf
                 Intent intent = new Intent(Intent.ActionView);
-                intent.SetDataAndType(path2, "application/pdf");
+                intent.SetDataAndType(pdfUri, "application/pdf");
                 intent.SetFlags(ActivityFlags.ClearWhenTaskReset | ActivityFlags.NewTask);
                 Android.App.Application.Context.StartActivity(intent);
             }

@@ -105,10 +105,10 @@ namespace RenvaLix.Bussines
                     AllowAutoRedirect = false,
                     CookieContainer = App.GlobalCookieContainer
                 };
-                using var client1 = new HttpClient(clientHandler);
+                using var client = new HttpClient(clientHandler);
 
 
-                using var response = await client1.PostAsync(WebServiceUrls.WebServiceUrlGetPicture, content);
+                using var response = await client.PostAsync(WebServiceUrls.WebServiceUrlGetPicture, content);
 
                 if (response.StatusCode == HttpStatusCode.OK)
                 {

@@ -9,7 +9,7 @@ namespace RenvaLix.Bussines
         /// Decodes base64 into a new stream positioned at 0. An invalid string throws
         /// FormatException. memStream is disposed, but the returned stream is separate from it.
         /// </summary>
-        public static Stream StringFromBase64Stream(string input)
+        public static Stream StreamFromBase64String(string input)
         {
             using (var memStream = new MemoryStream())
             {

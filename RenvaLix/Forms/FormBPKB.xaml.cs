@@ -27,20 +27,20 @@ namespace RenvaLix.Forms
                     {
                         // Counts the children of the first child of the first 'breadcrumbs'
                         // element. A count above two means the web form is past its first step.
-                        var View = await WebviewRequestBPKB.EvaluateJavascript("javascript: function getLength(){return document.getElementsByClassName('breadcrumbs')[0].children[0].children.length;} getLength();");
+                        var result = await WebviewRequestBPKB.EvaluateJavascript("javascript: function getLength(){return document.getElementsByClassName('breadcrumbs')[0].children[0].children.length;} getLength();");
 
                         // An empty result, such as when the script returns nothing, also leaves
                         // the page.
-                        if (!string.IsNullOrEmpty(View))
+                        if (!string.IsNullOrEmpty(result))
                         {
-                            var Length = 0;
+                            var breadCrumbLength = 0;
                             // A result that is not a number leaves the page, so the back button
                             // always does something.
-                            if (Int32.TryParse(View, out Length))
+                            if (Int32.TryParse(result, out breadCrumbLength))
                             {
                                 // For example, a count of 3 steps back inside the form, while 2 or
                                 // fewer leaves the page.
-                                if (Length > 2)
+                                if (breadCrumbLength > 2)
                                 {
                                     // Calls the portal page's own back function, so the page stays
                                     // open while the form goes back.
@@ -66,14 +66,14 @@ namespace RenvaLix.Forms
                     // two blocks acts on a press.
                     if (WebviewViewBPKB.IsVisible == true)
                     {
-                        var View = await WebviewViewBPKB.EvaluateJavascript("javascript: function getLength(){return document.getElementsByClassName('breadcrumbs')[0].children[0].children.length;} getLength();");
+                        var result = await WebviewViewBPKB.EvaluateJavascript("javascript: function getLength(){return document.getElementsByClassName('breadcrumbs')[0].children[0].children.length;} getLength();");
 
-                        if (!string.IsNullOrEmpty(View))
+                        if (!string.IsNullOrEmpty(result))
                         {
-                            var Length = 0;
-                            if (Int32.TryParse(View, out Length))
+                            var breadCrumbLength = 0;
+                            if (Int32.TryParse(result, out breadCrumbLength))
                             {
-                                if (Length > 2)
+                                if (breadCrumbLength > 2)
                                 {
                                     await WebviewViewBPKB.EvaluateJavascript("javascript: _fwm_formBack();");
                                 }

@@ -27,12 +27,12 @@ namespace RenvaLix.Forms
                     // The portal page reports how many breadcrumb items it shows; an empty or
                     // non-numeric result means no breadcrumbs could be read, so Back closes the
                     // page.
-                    var id = await WebViewBantuan.EvaluateJavascript("javascript: function getLength(){return document.getElementsByClassName('breadcrumbs')[0].children[0].children.length;} getLength();");
-                    if (!string.IsNullOrEmpty(id)) {
+                    var result = await WebViewBantuan.EvaluateJavascript("javascript: function getLength(){return document.getElementsByClassName('breadcrumbs')[0].children[0].children.length;} getLength();");
+                    if (!string.IsNullOrEmpty(result)) {
                         int childCount = 0;
                         // More than two breadcrumb items means the portal is inside a sub-form, so
                         // Back steps back in the portal instead of popping this page.
-                        if (int.TryParse(id, out childCount) && childCount > 2) {
+                        if (int.TryParse(result, out childCount) && childCount > 2) {
                             await WebViewBantuan.EvaluateJavascript("javascript: _fwm_formBack();");
                         } else {
                             await this.Navigation.PopAsync(true);

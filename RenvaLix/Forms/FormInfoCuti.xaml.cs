@@ -24,10 +24,10 @@ namespace RenvaLix.Forms
                 {
                     // Same breadcrumb check as the help page: more than two items steps back
                     // inside the portal, anything else closes this page.
-                    var id = await WebviewStokCuti.EvaluateJavascript("javascript: function getLength(){return document.getElementsByClassName('breadcrumbs')[0].children[0].children.length;} getLength();");
-                    if (!string.IsNullOrEmpty(id)) {
+                    var result = await WebviewStokCuti.EvaluateJavascript("javascript: function getLength(){return document.getElementsByClassName('breadcrumbs')[0].children[0].children.length;} getLength();");
+                    if (!string.IsNullOrEmpty(result)) {
                         int childCount = 0;
-                        if (int.TryParse(id, out childCount) && childCount > 2) {
+                        if (int.TryParse(result, out childCount) && childCount > 2) {
                             await WebviewStokCuti.EvaluateJavascript("javascript: _fwm_formBack();");
                         } else {
                             await this.Navigation.PopAsync(true);

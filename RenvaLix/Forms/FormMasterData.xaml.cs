@@ -34,14 +34,14 @@ namespace RenvaLix.Forms
                         var resultBack = await WebviewDataKeluarga.EvaluateJavascript.Invoke("javascript: function getLength(){return document.getElementsByClassName('breadcrumbs')[0].children[0].children.length;} getLength();");
                         if (!String.IsNullOrEmpty(resultBack))
                         {
-                            int jsonBack = 0;
-                            if (Int32.TryParse(resultBack, out jsonBack))
+                            int breadCrumbLength = 0;
+                            if (Int32.TryParse(resultBack, out breadCrumbLength))
                             {
                                 // More than two breadcrumb items means the portal is inside a
                                 // nested form. The portal's own back function steps one form back
                                 // instead of closing the screen. For example, a result of 3 steps
                                 // back and a result of 2 pops the page.
-                                if (jsonBack > 2)
+                                if (breadCrumbLength > 2)
                                 {
                                     await WebviewDataKeluarga.EvaluateJavascript.Invoke("javascript: _fwm_formBack();");
                                 }
@@ -71,10 +71,10 @@ namespace RenvaLix.Forms
                         var resultBack = await WebviewDataPribadi.EvaluateJavascript.Invoke("javascript: function getLength(){return document.getElementsByClassName('breadcrumbs')[0].children[0].children.length;} getLength();");
                         if (!String.IsNullOrEmpty(resultBack))
                         {
-                            int jsonBack = 0;
-                            if (Int32.TryParse(resultBack, out jsonBack))
+                            int breadCrumbLength = 0;
+                            if (Int32.TryParse(resultBack, out breadCrumbLength))
                             {
-                                if (jsonBack > 2)
+                                if (breadCrumbLength > 2)
                                 {
                                     await WebviewDataPribadi.EvaluateJavascript.Invoke("javascript: _fwm_formBack();");
                                 }
@@ -100,10 +100,10 @@ namespace RenvaLix.Forms
                         var resultBack = await WebviewDataKaryawan.EvaluateJavascript.Invoke("javascript: function getLength(){return document.getElementsByClassName('breadcrumbs')[0].children[0].children.length;} getLength();");
                         if (!String.IsNullOrEmpty(resultBack))
                         {
-                            int jsonBack = 0;
-                            if (Int32.TryParse(resultBack, out jsonBack))
+                            int breadCrumbLength = 0;
+                            if (Int32.TryParse(resultBack, out breadCrumbLength))
                             {
-                                if (jsonBack > 2)
+                                if (breadCrumbLength > 2)
                                 {
                                     await WebviewDataKaryawan.EvaluateJavascript.Invoke("javascript: _fwm_formBack();");
                                 }

@@ -215,13 +215,13 @@ namespace RenvaLix.Forms
                 database = DependencyService.Get<ISQLite>().GetConnection();
                 // Reads the full record from the local table by id, so a news item that is not in
                 // the table opens nothing.
-                var idxNews = database.Table<DetailNewsItem>().FirstOrDefault(x => x.id == item.id);
+                var newsItem = database.Table<DetailNewsItem>().FirstOrDefault(x => x.id == item.id);
                 database.Close();
 
-                if (idxNews != null)
+                if (newsItem != null)
                 {
-                    var FormNewsDetail = new FormNewsDetail(idxNews);
-                    await Navigation.PushAsync(FormNewsDetail);
+                    var formNewsDetail = new FormNewsDetail(newsItem);
+                    await Navigation.PushAsync(formNewsDetail);
                 }
             }
         }
@@ -229,13 +229,13 @@ namespace RenvaLix.Forms
         async void LabelNewsTitle_Tapped()
         {
             database = DependencyService.Get<ISQLite>().GetConnection();
-            var idxNews = database.Table<DetailNewsItem>().OrderByDescending(x => x.publishedDate).FirstOrDefault();
+            var newsItem = database.Table<DetailNewsItem>().OrderByDescending(x => x.publishedDate).FirstOrDefault();
             database.Close();
 
-            if (idxNews != null)
+            if (newsItem != null)
             {
-                var FormNewsDetail = new FormNewsDetail(idxNews);
-                await Navigation.PushAsync(FormNewsDetail);
+                var formNewsDetail = new FormNewsDetail(newsItem);
+                await Navigation.PushAsync(formNewsDetail);
             }
         }
     }
