@@ -120,9 +120,9 @@ namespace RenvaLix
                                 JObject alert = alertToken as JObject ?? new JObject { ["body"] = alertToken };
                                 JObject attachment = alert.GetValue("attachment") as JObject;
 
-                                string message = ((JObject)alert)["body"]?.ToString() != null ? ((JObject)alert)["body"].ToString() : "";
-                                string title = ((JObject)alert)["title"]?.ToString() != null ? ((JObject)alert)["title"].ToString() : "";
-                                string notifType = ((JObject)attachment)?["notificationTypeID"]?.ToString() != null ? ((JObject)attachment)["notificationTypeID"].ToString() : "";
+                                string message = alert["body"]?.ToString() != null ? alert["body"].ToString() : "";
+                                string title = alert["title"]?.ToString() != null ? alert["title"].ToString() : "";
+                                string notifType = attachment?["notificationTypeID"]?.ToString() != null ? attachment["notificationTypeID"].ToString() : "";
 
                                 DateTime now = DateTime.Now;
 

@@ -84,10 +84,7 @@ namespace RenvaLix
             {
 				ImageBackgroundHeader.Source = listOfImage[indexPhoto];
 				indexPhoto++;
-				// The reset bound is written as 5 because the list holds six names; adding or
-				// removing a picture needs this bound changed too, or the index runs out of range
-				// or skips images.
-				if(indexPhoto > 5 ) indexPhoto = 0;
+				if(indexPhoto > listOfImage.Count - 1) indexPhoto = 0;
 	            // The timer repeats while the page is in the navigation stack and stops once it
 	            // is removed (log out).
 	            return Parent != null;
@@ -236,7 +233,7 @@ namespace RenvaLix
 			FrameMenuToolbar.IsVisible = false;
 			// The switch matches on display titles, so a renamed menu item drops to the default
 			// toast unless its case is renamed as well.
-			string menuSelected = ((ItemMenu)e.Item).Title.ToString();
+			string menuSelected = ((ItemMenu)e.Item).Title;
 			switch (menuSelected)
 			{
 				case "Data Personal":

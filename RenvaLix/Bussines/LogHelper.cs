@@ -31,7 +31,7 @@ namespace RenvaLix.Bussines
             var content = new FormUrlEncodedContent(values);
             try
             {
-                var response = await client.PostAsync(WebServiceUrls.WebServiceUrlAddLogActivities, content);
+                await client.PostAsync(WebServiceUrls.WebServiceUrlAddLogActivities, content);
             }
             catch (Exception)
             {

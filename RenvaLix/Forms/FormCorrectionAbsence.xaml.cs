@@ -20,7 +20,7 @@ namespace RenvaLix.Forms
 
             if (EnableBackButtonOverride)
             {
-                CustomBackButtonAction = new Action(async () =>
+                CustomBackButtonAction = async () =>
                 {
                     // Reads how many breadcrumb steps the portal form shows; the script returns
                     // the count as text, which is empty or unparsable if the page has no
@@ -55,7 +55,7 @@ namespace RenvaLix.Forms
                     {
                         await Navigation.PopAsync();
                     }
-                });
+                };
             }
 
             // Set before the form loads so other code sees which page raised the web view and that

@@ -20,7 +20,7 @@ namespace RenvaLix.Forms
 
             if (EnableBackButtonOverride)
             {
-                CustomBackButtonAction = new Action(async () =>
+                CustomBackButtonAction = async () =>
                 {
                     // The script returns the number of breadcrumb steps as text; it is empty or
                     // unparsable when the page lacks the breadcrumbs element.
@@ -53,7 +53,7 @@ namespace RenvaLix.Forms
                     {
                         await Navigation.PopAsync();
                     }
-                });
+                };
             }
 
             // Load Form Gathering From Reader (AHMHRNTM029)

@@ -22,12 +22,11 @@ namespace RenvaLix.Forms
             if (EnableBackButtonOverride)
             {
                 // set custom back action
-                this.CustomBackButtonAction = new Action(async () =>
+                this.CustomBackButtonAction = async () =>
                 {
                     // Reads how many breadcrumb items the portal page shows, to decide whether
                     // back stays inside the portal.
-                    var lenghtBreadcrumbs = await WebviewEPayslip.EvaluateJavascript("javascript: function getLength(){return document.getElementsByClassName('breadcrumbs')[0].children[0].children.length;} getLength();");
-                    string resultString = lenghtBreadcrumbs;
+                    string resultString = await WebviewEPayslip.EvaluateJavascript("javascript: function getLength(){return document.getElementsByClassName('breadcrumbs')[0].children[0].children.length;} getLength();");
                     if (!String.IsNullOrEmpty(resultString))
                     {
                         int resultInt = 0;
@@ -56,7 +55,7 @@ namespace RenvaLix.Forms
                     {
                         await Navigation.PopAsync(true);
                     }
-                });
+                };
             }
 
             LoadEPayslip();

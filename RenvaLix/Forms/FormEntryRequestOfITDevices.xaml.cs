@@ -19,12 +19,11 @@ namespace RenvaLix.Forms
             InitializeComponent();
 
             // set custom back action
-            this.CustomBackButtonAction = new Action(async () =>
+            this.CustomBackButtonAction = async () =>
             {
                 // Counts the items in the portal's breadcrumb trail; the script returns an empty
                 // result if the page has no breadcrumbs element.
-                var lenghtBreadcrumbs = await WebViewEntryRequestOfITDevices.EvaluateJavascript("javascript: function getLength(){return document.getElementsByClassName('breadcrumbs')[0].children[0].children.length;} getLength();");
-                string resultString = lenghtBreadcrumbs;
+                string resultString = await WebViewEntryRequestOfITDevices.EvaluateJavascript("javascript: function getLength(){return document.getElementsByClassName('breadcrumbs')[0].children[0].children.length;} getLength();");
                 if (!String.IsNullOrEmpty(resultString))
                 {
                     int resultInt = 0;
@@ -54,7 +53,7 @@ namespace RenvaLix.Forms
                     // Empty result, for example before the page has loaded, also leaves the page.
                     await Navigation.PopAsync(true);
                 }
-            });
+            };
 
             // Set before loading; the connected branch sets it again.
             GlobalVariable.TAG_FROM_PAGE = "MonitoringRequest";

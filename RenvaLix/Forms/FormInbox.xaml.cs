@@ -77,8 +77,7 @@ namespace RenvaLix.Forms
 
         public void GetPesanMasuk()
         {
-            List<InboxItem> lsInboxItem = new List<InboxItem>();
-            lsInboxItem = NotifikasiHelper.LoadNotification();
+            List<InboxItem> lsInboxItem = NotifikasiHelper.LoadNotification();
             ListViewInbox.ItemsSource = lsInboxItem;
             ListViewInbox.IsVisible = true;
         }
@@ -91,8 +90,7 @@ namespace RenvaLix.Forms
         {
             if (statusBookmark)
             {
-                List<InboxItem> lsinboxitemBookmarked = new List<InboxItem>();
-                lsinboxitemBookmarked = NotifikasiHelper.LoadBookmarkedNotification();
+                List<InboxItem> lsinboxitemBookmarked = NotifikasiHelper.LoadBookmarkedNotification();
                 ListViewInbox.ItemsSource = lsinboxitemBookmarked;
                 ListViewInbox.IsVisible = true;
             }
@@ -101,16 +99,14 @@ namespace RenvaLix.Forms
                 // Reads the search text as it stands; null (nothing typed yet) is searched as an
                 // empty string, which lists everything.
                 String txt = searchBarInbox.Text ?? "";
-                List<InboxItem> lsInboxItem = new List<InboxItem>();
-                lsInboxItem = NotifikasiHelper.SearchNotification(txt);
+                List<InboxItem> lsInboxItem = NotifikasiHelper.SearchNotification(txt);
                 ListViewInbox.ItemsSource = lsInboxItem;
                 ListViewInbox.IsVisible = true;
             }
             else
             {
                 statusBookmark = false;
-                List<InboxItem> lsInboxItem = new List<InboxItem>();
-                lsInboxItem = NotifikasiHelper.LoadNotification();
+                List<InboxItem> lsInboxItem = NotifikasiHelper.LoadNotification();
                 ListViewInbox.ItemsSource = lsInboxItem;
                 ListViewInbox.IsVisible = true;
             }
@@ -123,15 +119,13 @@ namespace RenvaLix.Forms
             // list again.
             if (!string.IsNullOrEmpty(txt))
             {
-                List<InboxItem> lsInboxItem = new List<InboxItem>();
-                lsInboxItem = NotifikasiHelper.SearchNotification(txt);
+                List<InboxItem> lsInboxItem = NotifikasiHelper.SearchNotification(txt);
                 ListViewInbox.ItemsSource = lsInboxItem;
                 ListViewInbox.IsVisible = true;
             }
             else
             {
-                List<InboxItem> lsInboxItem = new List<InboxItem>();
-                lsInboxItem = NotifikasiHelper.LoadNotification();
+                List<InboxItem> lsInboxItem = NotifikasiHelper.LoadNotification();
                 ListViewInbox.ItemsSource = lsInboxItem;
                 ListViewInbox.IsVisible = true;
             }
@@ -153,8 +147,7 @@ namespace RenvaLix.Forms
                 // bookmark mode, but leaves the typed text in place.
                 ContentViewSearch.IsVisible = false;
                 statusSearch = false;
-                List<InboxItem> lsInboxItem = new List<InboxItem>();
-                lsInboxItem = statusBookmark ? NotifikasiHelper.LoadBookmarkedNotification() : NotifikasiHelper.LoadNotification();
+                List<InboxItem> lsInboxItem = statusBookmark ? NotifikasiHelper.LoadBookmarkedNotification() : NotifikasiHelper.LoadNotification();
                 ListViewInbox.ItemsSource = lsInboxItem;
                 ListViewInbox.IsVisible = true;
             }
@@ -165,16 +158,14 @@ namespace RenvaLix.Forms
             if (!statusBookmark)
             {
                 statusBookmark = true;
-                List<InboxItem> lsinboxitemBookmarked = new List<InboxItem>();
-                lsinboxitemBookmarked = NotifikasiHelper.LoadBookmarkedNotification();
+                List<InboxItem> lsinboxitemBookmarked = NotifikasiHelper.LoadBookmarkedNotification();
                 ListViewInbox.ItemsSource = lsinboxitemBookmarked;
                 ListViewInbox.IsVisible = true;
             }
             else
             {
                 statusBookmark = false;
-                List<InboxItem> lsInboxItem = new List<InboxItem>();
-                lsInboxItem = NotifikasiHelper.LoadNotification();
+                List<InboxItem> lsInboxItem = NotifikasiHelper.LoadNotification();
                 ListViewInbox.ItemsSource = lsInboxItem;
                 ListViewInbox.IsVisible = true;
             }

@@ -24,14 +24,14 @@ namespace RenvaLix.Forms
             {
                 // The handler checks each tab in turn, but the tap handlers keep only one web view
                 // visible, so at most one branch runs per press.
-                CustomBackButtonAction = new Action(async () =>
+                CustomBackButtonAction = async () =>
                 {
                     if (WebviewDataKeluarga.IsVisible)
                     {
                         // Counts the items in the portal page's first breadcrumbs list. If that
                         // element is missing, the script throws and the result is empty or
                         // unparseable, so the code falls through to leaving the page.
-                        var resultBack = await WebviewDataKeluarga.EvaluateJavascript.Invoke("javascript: function getLength(){return document.getElementsByClassName('breadcrumbs')[0].children[0].children.length;} getLength();");
+                        var resultBack = await WebviewDataKeluarga.EvaluateJavascript("javascript: function getLength(){return document.getElementsByClassName('breadcrumbs')[0].children[0].children.length;} getLength();");
                         if (!String.IsNullOrEmpty(resultBack))
                         {
                             int breadCrumbLength = 0;
@@ -43,7 +43,7 @@ namespace RenvaLix.Forms
                                 // back and a result of 2 pops the page.
                                 if (breadCrumbLength > 2)
                                 {
-                                    await WebviewDataKeluarga.EvaluateJavascript.Invoke("javascript: _fwm_formBack();");
+                                    await WebviewDataKeluarga.EvaluateJavascript("javascript: _fwm_formBack();");
                                 }
                                 else
                                 {
@@ -68,7 +68,7 @@ namespace RenvaLix.Forms
                     // view.
                     if (WebviewDataPribadi.IsVisible)
                     {
-                        var resultBack = await WebviewDataPribadi.EvaluateJavascript.Invoke("javascript: function getLength(){return document.getElementsByClassName('breadcrumbs')[0].children[0].children.length;} getLength();");
+                        var resultBack = await WebviewDataPribadi.EvaluateJavascript("javascript: function getLength(){return document.getElementsByClassName('breadcrumbs')[0].children[0].children.length;} getLength();");
                         if (!String.IsNullOrEmpty(resultBack))
                         {
                             int breadCrumbLength = 0;
@@ -76,7 +76,7 @@ namespace RenvaLix.Forms
                             {
                                 if (breadCrumbLength > 2)
                                 {
-                                    await WebviewDataPribadi.EvaluateJavascript.Invoke("javascript: _fwm_formBack();");
+                                    await WebviewDataPribadi.EvaluateJavascript("javascript: _fwm_formBack();");
                                 }
                                 else
                                 {
@@ -97,7 +97,7 @@ namespace RenvaLix.Forms
                     // Same breadcrumb test, run against the employment-data web view.
                     if (WebviewDataKaryawan.IsVisible)
                     {
-                        var resultBack = await WebviewDataKaryawan.EvaluateJavascript.Invoke("javascript: function getLength(){return document.getElementsByClassName('breadcrumbs')[0].children[0].children.length;} getLength();");
+                        var resultBack = await WebviewDataKaryawan.EvaluateJavascript("javascript: function getLength(){return document.getElementsByClassName('breadcrumbs')[0].children[0].children.length;} getLength();");
                         if (!String.IsNullOrEmpty(resultBack))
                         {
                             int breadCrumbLength = 0;
@@ -105,7 +105,7 @@ namespace RenvaLix.Forms
                             {
                                 if (breadCrumbLength > 2)
                                 {
-                                    await WebviewDataKaryawan.EvaluateJavascript.Invoke("javascript: _fwm_formBack();");
+                                    await WebviewDataKaryawan.EvaluateJavascript("javascript: _fwm_formBack();");
                                 }
                                 else
                                 {
@@ -122,7 +122,7 @@ namespace RenvaLix.Forms
                             await Navigation.PopAsync(true);
                         }
                     }
-                });
+                };
             }
 
             // These globals are set before the first load so that whatever reads them sees the
